@@ -1,5 +1,8 @@
 using UnityEngine;
 
+public enum Direction { NONE, UP, DOWN, LEFT, RIGHT, GUIDED }
+public enum neumKIND { NORMAL, ENEMY, MELLEE }
+
 
 /// <summary>
 /// Always travels along its local down axis, so its rotation alone sets the direction.

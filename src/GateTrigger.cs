@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public enum Triggers { ButtonTriggers, LaserTriggers, EnemyKillTriggers, BossTirigger, CommonButton }
+
 /// <summary>
 /// Gate driven by one trigger type. InitializeStart resets it for that type, and Update polls laser
 /// and enemy conditions during Play. Trigger callbacks handle a cube resting on a button.

@@ -168,9 +168,9 @@ public class Gunner : Player
                 // Within 2 units of the enemy collector, the shot is routed through the targeted
                 // Fire, which does its own decrement. Obj stays null, so the count is not taken
                 // twice.
-                if (Vector3.Distance(transform.position, GameObject.Find("P2Collecter").transform.position) < 2f) // gunner가 collecter 근처에 가 있을 때 
+                if (Vector3.Distance(transform.position, GameObject.Find("T2collector").transform.position) < 2f) // gunner가 collecter 근처에 가 있을 때 
                 {
-                    tofirePosition = GameObject.Find("P2Collecter").transform.position;
+                    tofirePosition = GameObject.Find("T2collector").transform.position;
                     Fire(tofirePosition);
                 }
                 else
@@ -180,9 +180,9 @@ public class Gunner : Player
             }
             else if (nPlayerNo == 2 || nPlayerNo == 4)
             {
-                if (Vector3.Distance(transform.position, GameObject.Find("P1Collecter").transform.position) < 2f) // gunner가 collecter 근처에 가 있을 때 
+                if (Vector3.Distance(transform.position, GameObject.Find("T1collector").transform.position) < 2f) // gunner가 collecter 근처에 가 있을 때 
                 {
-                    tofirePosition = GameObject.Find("P1Collecter").transform.position;
+                    tofirePosition = GameObject.Find("T1collector").transform.position;
                     Fire(tofirePosition);
                 }
                 else

@@ -157,22 +157,20 @@ public class Mainmenu : MonoBehaviour
 
 	void Update()
 	{
-        // The selected object is a GameObject and the compared fields are Buttons, so these
-        // equality checks depend on how those types compare.
         if((Input.GetKeyDown(KeyCode.S) || Input.GetKeyDown(KeyCode.DownArrow))
-            && EventSystem.current.currentSelectedGameObject == MultiButton) {
+            && EventSystem.current.currentSelectedGameObject == MultiButton.gameObject) {
             SingleButton.Select();    
         } 
         else if((Input.GetKeyDown(KeyCode.S) || Input.GetKeyDown(KeyCode.DownArrow))
-            && EventSystem.current.currentSelectedGameObject == SingleButton) {
+            && EventSystem.current.currentSelectedGameObject == SingleButton.gameObject) {
             ExitButton.Select();    
         }
         else if((Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.UpArrow))
-            && EventSystem.current.currentSelectedGameObject == ExitButton) {
+            && EventSystem.current.currentSelectedGameObject == ExitButton.gameObject) {
             SingleButton.Select();    
         } 
         else if((Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.UpArrow))
-            && EventSystem.current.currentSelectedGameObject == SingleButton) {
+            && EventSystem.current.currentSelectedGameObject == SingleButton.gameObject) {
             MultiButton.Select();    
         }
         else if((Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.UpArrow) 

@@ -77,7 +77,7 @@ public class MsgDirector : InitializeBase
 			AchievementsManager manager = achievementsManager.GetComponent<AchievementsManager>();
 
 			//1번 조건
-			if (manager.AchievementsCondition1.condition != AchievementCondition.NONE)
+			if (manager.AchievementsCondition1.condition != AchievementsCondition.Conditions.NotUse)
 			{
 				AchievementsDesc.transform
 					.Find("Achievement1Title").GetComponent<Text>()
@@ -100,7 +100,7 @@ public class MsgDirector : InitializeBase
 			}
 
 			//2번 조건
-			if (manager.AchievementsCondition2.condition != AchievementCondition.NONE)
+			if (manager.AchievementsCondition2.condition != AchievementsCondition.Conditions.NotUse)
 			{
 				AchievementsDesc.transform
 					.Find("Achievement2Title").GetComponent<Text>()

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The example host: does Unity's part for the game's scripts. It builds the scenes (Scenes.cs),
+/// loads scene 0 and runs the stand-in's loop at 60 frames a second, feeding the terminal's keys to
+/// Input and printing the log, each scene load and, once a second, the state a player needs.
+/// </summary>
+public static class Program
+{
+	const int HoldFrames = 8; // a terminal sends no key-up: a key counts as held this many frames
+	static readonly ConcurrentQueue<ConsoleKey> keys = new ConcurrentQueue<ConsoleKey>();
+	static volatile bool inputEnded;
+	static readonly int[] held = new int[Enum.GetValues<KeyCode>().Length];
+
+	public static void Main()
+	{
+		Host.Reset();
+		Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PuzzleGame");
+		Application.systemLanguage = Language(CultureInfo.CurrentUICulture);
+		Host.Echo = true;
+		Scenes.RegisterAll();
+		Host.SceneLoaded += i => Console.WriteLine($"== scene {i} ({SceneManager.GetActiveScene().name}) loaded");
+		new Thread(ReadKeys) { IsBackground = true }.Start();
+
+		Console.WriteLine("Keys: arrows/WASD move and select, Space fire, F pull a cube, Enter submit, Escape quit (menu), R+T all clear, F4 delete progress.");
+		Host.LoadScene(Scenes.Logo);
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int frame = 1; !Host.QuitRequested && !(inputEnded && keys.IsEmpty && AllReleased()); frame++)
+		{
+			Feed();
+			Host.Step();
+			if (frame % 60 == 0) PrintState();
+			int wait = (int)(frame * 1000 / 60 - clock.ElapsedMilliseconds);
+			if (wait > 0) Thread.Sleep(wait);
+		}
+		Console.WriteLine(Host.QuitRequested ? "== the game quit" : "== input ended");
+	}
+
+	static SystemLanguage Language(CultureInfo c)
+	{
+		switch (c.TwoLetterISOLanguageName)
+		{
+			case "ja": return SystemLanguage.Japanese;
+			case "ko": return SystemLanguage.Korean;
+			case "zh": return c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+			default: return SystemLanguage.English;
+		}
+	}
+
+	static void ReadKeys()
+	{
+		try
+		{
+			while (true)
+			{
+				if (!Console.IsInputRedirected) { keys.Enqueue(Console.ReadKey(true).Key); continue; }
+				int c = Console.In.Read();
+				if (c < 0) break;
+				if (c == 27) keys.Enqueue(ConsoleKey.Escape);
+				else if (c == '\n' || c == '\r') keys.Enqueue(ConsoleKey.Enter);
+				else if (c == ' ') keys.Enqueue(ConsoleKey.Spacebar);
+				else if (char.IsLetter((char)c)) keys.Enqueue(Enum.Parse<ConsoleKey>(char.ToUpperInvariant((char)c).ToString()));
+			}
+		}
+		catch (InvalidOperationException) { }
+		inputEnded = true;
+	}
+
+	static KeyCode ToKeyCode(ConsoleKey k)
+	{
+		switch (k)
+		{
+			case ConsoleKey.UpArrow: return KeyCode.UpArrow;
+			case ConsoleKey.DownArrow: return KeyCode.DownArrow;
+			case ConsoleKey.LeftArrow: return KeyCode.LeftArrow;
+			case ConsoleKey.RightArrow: return KeyCode.RightArrow;
+			case ConsoleKey.Enter: return KeyCode.Return;
+			case ConsoleKey.Escape: return KeyCode.Escape;
+			case ConsoleKey.Spacebar: return KeyCode.Space;
+			case ConsoleKey.F4: return KeyCode.F4;
+			default: return k >= ConsoleKey.A && k <= ConsoleKey.Z ? KeyCode.A + (k - ConsoleKey.A) : KeyCode.None;
+		}
+	}
+
+	static bool Held(params KeyCode[] codes) => Array.Exists(codes, c => held[(int)c] > 0);
+	static bool AllReleased() => Array.TrueForAll(held, h => h == 0);
+
+	/// <summary>Holds each pressed key for a few frames and maps it to the scenes' axes and buttons.</summary>
+	static void Feed()
+	{
+		for (int i = 0; i < held.Length; i++) if (held[i] > 0) held[i]--;
+		while (keys.TryDequeue(out var k))
+		{
+			var code = ToKeyCode(k);
+			if (code != KeyCode.None) held[(int)code] = HoldFrames;
+		}
+		foreach (KeyCode code in Enum.GetValues<KeyCode>()) Input.SetKey(code, held[(int)code] > 0);
+
+		float h = (Held(KeyCode.RightArrow, KeyCode.D) ? 1 : 0) - (Held(KeyCode.LeftArrow, KeyCode.A) ? 1 : 0);
+		float v = (Held(KeyCode.DownArrow, KeyCode.S) ? 1 : 0) - (Held(KeyCode.UpArrow, KeyCode.W) ? 1 : 0);
+		Input.SetAxis("P1_Horizontal", h);
+		Input.SetAxis("P1_Vertical", v);
+		Input.SetAxis("Menu_Vertical", v);
+		Input.SetAxis("P1_Fire", Held(KeyCode.Space) ? 1 : 0);
+		Input.SetButton("P1_Pick", Held(KeyCode.F));
+		Input.SetButton("Submit", Held(KeyCode.Return));
+	}
+
+	static void PrintState()
+	{
+		var scene = SceneManager.GetActiveScene();
+		string line = $"[t={Time.time:F0}s scene {scene.buildIndex}]";
+		if (GameManager.me)
+		{
+			var gunner = GameObject.Find("T1gunner");
+			var collector = GameObject.Find("T1collector");
+			line += $" {GameManager.me.GS} stage {GameManager.nLevel - 1} deaths {GameManager.me.Die}";
+			line += gunner ? $" gunner {gunner.transform.position} ammo {gunner.GetComponent<Gunner>().nBullet_cnt}" : " gunner out";
+			line += collector ? $" collector {collector.transform.position}" : " collector out";
+		}
+		else if (EventSystem.current && EventSystem.current.currentSelectedGameObject)
+			line += " selected " + EventSystem.current.currentSelectedGameObject.name;
+		Console.WriteLine(line);
+	}
+}

@@ -1,0 +1,229 @@
+// Stand-in for the Google Play Games plugin (namespaces GooglePlayGames, GooglePlayGames.BasicApi),
+// the outside sign-in / leaderboard / saved-games service LogoPresent sets up and Mainmenu speaks to
+// through Social; it cannot be had here. Written from the game's calls: the configuration builder,
+// InitializeInstance, DebugLogEnabled, Activate (which makes it Social.Active), and the
+// ISocialPlatform members. It signs a local user in (Authenticate), keeps the scores reported while
+// signed in and counts the leaderboard / achievement UI shows made while signed in.
+// Its one saved-games slot (for the Platform layer's CloudSave / CloudLoad) is a file in a folder
+// that stands in for the server: SavedGamesFolder, settable, by default a fresh folder under the
+// temp path. Saved games need the configuration's EnableSavedGames and a signed-in user, as the
+// real service does. Callbacks are called at once (there is no network to wait for).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames.BasicApi
+{
+    /// <summary>The service's set-up, made by <see cref="Builder"/>.</summary>
+    public class PlayGamesClientConfiguration
+    {
+        /// <summary>Whether the saved-games slot may be used.</summary>
+        public bool SavedGamesEnabled { get; }
+
+        PlayGamesClientConfiguration(bool savedGames) { SavedGamesEnabled = savedGames; }
+
+        public class Builder
+        {
+            bool savedGames;
+
+            public Builder EnableSavedGames()
+            {
+                savedGames = true;
+                return this;
+            }
+
+            public PlayGamesClientConfiguration Build() => new PlayGamesClientConfiguration(savedGames);
+        }
+    }
+
+    /// <summary>How a saved-games request ended.</summary>
+    public enum SavedGameStatus
+    {
+        Success,
+        /// <summary>No user is signed in.</summary>
+        NotAuthenticated,
+        /// <summary>The configuration did not enable saved games.</summary>
+        NotEnabled,
+        /// <summary>Load only: the slot is empty.</summary>
+        NothingSaved,
+        /// <summary>The server folder could not be read or written.</summary>
+        Error,
+    }
+}
+
+namespace GooglePlayGames
+{
+    using GooglePlayGames.BasicApi;
+
+    public class PlayGamesPlatform : ISocialPlatform
+    {
+        /// <summary>The slot's file name inside <see cref="SavedGamesFolder"/>.</summary>
+        public const string SlotFileName = "savedgame.bin";
+
+        static PlayGamesPlatform instance;
+        static string savedGamesFolder;
+
+        /// <summary>When set, each request is written to the log.</summary>
+        public static bool DebugLogEnabled { get; set; }
+
+        /// <summary>The one instance; made with saved games off if InitializeInstance was not called.</summary>
+        public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform(new PlayGamesClientConfiguration.Builder().Build());
+
+        /// <summary>The folder standing in for the saved-games server. Settable; by default a fresh folder under the temp path.</summary>
+        public static string SavedGamesFolder
+        {
+            get => savedGamesFolder ??= Path.Combine(Path.GetTempPath(), "PlayGamesServer-" + Guid.NewGuid().ToString("N"));
+            set => savedGamesFolder = value;
+        }
+
+        /// <summary>The slot's file.</summary>
+        public static string SlotPath => Path.Combine(SavedGamesFolder, SlotFileName);
+
+        /// <summary>Sets the configuration; a later call keeps the instance (and its signed-in user) and only changes it.</summary>
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
+        {
+            if (configuration == null) throw new ArgumentNullException(nameof(configuration));
+            if (instance == null) instance = new PlayGamesPlatform(configuration);
+            else instance.configuration = configuration;
+            Log("InitializeInstance (saved games " + (configuration.SavedGamesEnabled ? "on" : "off") + ")");
+        }
+
+        /// <summary>Makes this service the one Social speaks to (Social.Active).</summary>
+        public static PlayGamesPlatform Activate()
+        {
+            var platform = Instance;
+            Social.Active = platform;
+            Log("Activate");
+            return platform;
+        }
+
+        PlayGamesClientConfiguration configuration;
+
+        /// <summary>The configuration in use.</summary>
+        public PlayGamesClientConfiguration Configuration => configuration;
+
+        /// <summary>The local user; its <see cref="PlayGamesLocalUser.succeeds"/> decides what Authenticate calls back.</summary>
+        public readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
+        /// <summary>Scores reported while signed in.</summary>
+        public readonly List<ReportedScore> Scores = new List<ReportedScore>();
+        /// <summary>Leaderboard UI shows made while signed in.</summary>
+        public int LeaderboardShows;
+        /// <summary>Achievement UI shows made while signed in.</summary>
+        public int AchievementShows;
+
+        PlayGamesPlatform(PlayGamesClientConfiguration configuration)
+        {
+            this.configuration = configuration;
+        }
+
+        public ILocalUser localUser => user;
+
+        /// <summary>Keeps the score and calls back true when signed in; calls back false otherwise.</summary>
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            bool ok = user.authenticated;
+            if (ok) Scores.Add(new ReportedScore(score, board));
+            Log("ReportScore " + score + " to " + board + (ok ? "" : ": not signed in"));
+            callback?.Invoke(ok);
+        }
+
+        /// <summary>Counts a show when signed in; otherwise nothing is shown.</summary>
+        public void ShowLeaderboardUI()
+        {
+            if (user.authenticated) LeaderboardShows++;
+            Log("ShowLeaderboardUI" + (user.authenticated ? "" : ": not signed in"));
+        }
+
+        /// <summary>Counts a show when signed in; otherwise nothing is shown.</summary>
+        public void ShowAchievementsUI()
+        {
+            if (user.authenticated) AchievementShows++;
+            Log("ShowAchievementsUI" + (user.authenticated ? "" : ": not signed in"));
+        }
+
+        /// <summary>Writes the bytes to the saved-games slot (replacing what it held), then calls back the status.</summary>
+        public void SaveGame(byte[] data, Action<SavedGameStatus> callback)
+        {
+            if (data == null) throw new ArgumentNullException(nameof(data));
+            var status = CanUseSavedGames();
+            if (status == SavedGameStatus.Success)
+            {
+                try
+                {
+                    Directory.CreateDirectory(SavedGamesFolder);
+                    File.WriteAllBytes(SlotPath, data);
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
+                    status = SavedGameStatus.Error;
+                }
+            }
+            Log("SaveGame " + data.Length + " bytes: " + status);
+            callback?.Invoke(status);
+        }
+
+        /// <summary>Reads the saved-games slot back and calls back the status and the bytes (null unless Success; NothingSaved when empty).</summary>
+        public void LoadGame(Action<SavedGameStatus, byte[]> callback)
+        {
+            var status = CanUseSavedGames();
+            byte[] data = null;
+            if (status == SavedGameStatus.Success)
+            {
+                try
+                {
+                    if (File.Exists(SlotPath)) data = File.ReadAllBytes(SlotPath);
+                    else status = SavedGameStatus.NothingSaved;
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
+                    status = SavedGameStatus.Error;
+                }
+            }
+            Log("LoadGame: " + status + (data != null ? " (" + data.Length + " bytes)" : ""));
+            callback?.Invoke(status, data);
+        }
+
+        SavedGameStatus CanUseSavedGames()
+        {
+            if (!configuration.SavedGamesEnabled) return SavedGameStatus.NotEnabled;
+            if (!user.authenticated) return SavedGameStatus.NotAuthenticated;
+            return SavedGameStatus.Success;
+        }
+
+        static void Log(string message)
+        {
+            if (DebugLogEnabled) Debug.Log("[Play Games] " + message);
+        }
+
+        internal static void ResetState()
+        {
+            instance = null;
+            savedGamesFolder = null;
+            DebugLogEnabled = false;
+        }
+    }
+
+    /// <summary>The local user of the Play Games stand-in.</summary>
+    public class PlayGamesLocalUser : ILocalUser
+    {
+        /// <summary>What the next Authenticate calls back (true by default).</summary>
+        public bool succeeds = true;
+        /// <summary>How many times Authenticate was called.</summary>
+        public int AuthenticateCalls;
+
+        public bool authenticated { get; private set; }
+        public string userName { get; set; } = "PlayGamesPlayer";
+        public string id { get; set; } = "g-local-0";
+        public bool underage { get; set; }
+
+        /// <summary>Signs the user in when <see cref="succeeds"/> (signed out otherwise) and calls back the result.</summary>
+        public void Authenticate(Action<bool> callback)
+        {
+            AuthenticateCalls++;
+            authenticated = succeeds;
+            callback?.Invoke(succeeds);
+        }
+    }
+}
