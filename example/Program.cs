@@ -29,7 +29,7 @@ public static class Program
 		Host.SceneLoaded += i => Console.WriteLine($"== scene {i} ({SceneManager.GetActiveScene().name}) loaded");
 		new Thread(ReadKeys) { IsBackground = true }.Start();
 
-		Console.WriteLine("Keys: arrows/WASD move and select, Space fire, F pull a cube, Enter submit, Escape quit (menu), R+T all clear, F4 delete progress.");
+		Console.WriteLine("Keys: arrows/WASD move and select, Space fire, F pull a cube, Enter submit, Escape quit (menu) or back to the menu (stage), R+T all clear, F4 delete progress.");
 		Host.LoadScene(Scenes.Logo);
 		var clock = System.Diagnostics.Stopwatch.StartNew();
 		for (int frame = 1; !Host.QuitRequested && !(inputEnded && keys.IsEmpty && AllReleased()); frame++)
@@ -100,6 +100,9 @@ public static class Program
 		{
 			var code = ToKeyCode(k);
 			if (code != KeyCode.None) held[(int)code] = HoldFrames;
+			// No mouse here: Escape clicks a stage's button back to the main menu.
+			var back = GameObject.Find("MainMenuButton");
+			if (code == KeyCode.Escape && back) back.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		}
 		foreach (KeyCode code in Enum.GetValues<KeyCode>()) Input.SetKey(code, held[(int)code] > 0);
 
