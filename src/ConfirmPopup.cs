@@ -25,7 +25,7 @@ public class ConfirmPopup : MonoBehaviour
         // The first instance to wake keeps the static slot; later ones only log an error.
         if(instance)
         {
-            Debug.LogError("ProgressMessage instance is not unique");
+            Debug.LogError("ConfirmPopup instance is not unique");
         }
         else
         {

@@ -34,7 +34,7 @@ namespace UnityEngine
         /// <summary>A fresh world: no objects, time 0, no input, a new persistentDataPath; every stub's static state cleared.</summary>
         public static void Reset()
         {
-            foreach (var g in World.objects.ToArray()) g.destroyed = true;
+            foreach (var g in World.objects.ToArray()) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             World.objects.Clear();
             destroys.Clear();
             deferred.Clear();
