@@ -36,6 +36,7 @@ public class GameManager : Singleton<GameManager>
 
 	// 같은 죽음(라운드)을 여러 곳에서 알려도 한 번만 처리
 	bool bGameOver;
+	bool bStarted;
 	const float fRestartDelay = 1f;
 	const float fNextRoundDelay = 2f;
 
@@ -43,19 +44,6 @@ public class GameManager : Singleton<GameManager>
 	{
 		me = this;
 		nLevel = SceneManager.GetActiveScene().buildIndex;
-	}
-
-	void Start()
-	{
-		StartCoroutine(StageStart());
-	}
-
-	// Waits one frame, so every object's Start (start positions) has run before the first reset.
-	IEnumerator StageStart()
-	{
-		yield return null;
-		initBaseObjs = FindObjectsOfType<InitializeBase>();
-		InitializeAll();
 	}
 
 	void InitializeAll()
@@ -72,6 +60,15 @@ public class GameManager : Singleton<GameManager>
 
 	void Update()
 	{
+		// The first Update comes after every object's Start (start positions) and, the manager being
+		// the scene's first object, before any other Update (Artillery needs its sprite from it).
+		if (!bStarted)
+		{
+			bStarted = true;
+			initBaseObjs = FindObjectsOfType<InitializeBase>();
+			InitializeAll();
+		}
+
 		if (GS == GameState.Play)
 		{
 			fGametime += Time.deltaTime;

@@ -344,7 +344,7 @@ public class MsgDirector : InitializeBase
 							// Level 6 advances only after at least one bullet is fired and more
 							// than 1 second has passed. The timer keeps running from the moment
 							// the hint appears.
-							if(gunner!=null && gunner.nBullet_cnt >= 1)
+							if(gunner!=null && gunner.nUseBullet >= 1)
 							{
 								Tuto_msg1.SetActive(false);
 								if (fDtime > 1f)
