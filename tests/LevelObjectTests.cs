@@ -11,7 +11,7 @@ public class LevelObjectTests : GameTest
 
 	static void Stage(System.Action build)
 	{
-		Load(3);
+		Host.LoadScene(3);
 		Host.Build(build);
 		for (int i = 0; i < 400 && GameManager.me.GS != GameState.Play; i++) Host.Step();
 	}
