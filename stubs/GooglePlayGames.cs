@@ -104,8 +104,8 @@ namespace GooglePlayGames
         /// <summary>The configuration in use.</summary>
         public PlayGamesClientConfiguration Configuration => configuration;
 
-        /// <summary>The local user; its <see cref="PlayGamesLocalUser.succeeds"/> decides what Authenticate calls back.</summary>
-        public readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
+        /// <summary>The local user; its succeeds decides what Authenticate calls back.</summary>
+        public readonly LocalSocialPlatform.LocalUser user = new LocalSocialPlatform.LocalUser { userName = "PlayGamesPlayer", id = "g-local-0" };
         /// <summary>Scores reported while signed in.</summary>
         public readonly List<ReportedScore> Scores = new List<ReportedScore>();
         /// <summary>Leaderboard UI shows made while signed in.</summary>
@@ -202,28 +202,6 @@ namespace GooglePlayGames
             instance = null;
             savedGamesFolder = null;
             DebugLogEnabled = false;
-        }
-    }
-
-    /// <summary>The local user of the Play Games stand-in.</summary>
-    public class PlayGamesLocalUser : ILocalUser
-    {
-        /// <summary>What the next Authenticate calls back (true by default).</summary>
-        public bool succeeds = true;
-        /// <summary>How many times Authenticate was called.</summary>
-        public int AuthenticateCalls;
-
-        public bool authenticated { get; private set; }
-        public string userName { get; set; } = "PlayGamesPlayer";
-        public string id { get; set; } = "g-local-0";
-        public bool underage { get; set; }
-
-        /// <summary>Signs the user in when <see cref="succeeds"/> (signed out otherwise) and calls back the result.</summary>
-        public void Authenticate(Action<bool> callback)
-        {
-            AuthenticateCalls++;
-            authenticated = succeeds;
-            callback?.Invoke(succeeds);
         }
     }
 }

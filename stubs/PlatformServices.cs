@@ -36,8 +36,6 @@ public static class MailService
     /// <summary>The last mail sent, or null.</summary>
     public static SentMail LastMail { get; private set; }
 
-    /// <summary>Number of mails sent.</summary>
-    public static int SentCount => count;
 
     /// <summary>Writes the mail (to, subject, text in mail.txt, the attachment beside it) and returns it.</summary>
     public static SentMail Send(string to, string subject, string text, byte[] attachment, string attachmentName)
@@ -99,8 +97,6 @@ public static class ShareService
     /// <summary>The file of the last share, or null.</summary>
     public static string LastPath { get; private set; }
 
-    /// <summary>Number of shares.</summary>
-    public static int SharedCount => count;
 
     /// <summary>Writes the bytes to a file named name in Folder (overwriting one of the same name) and returns its path.</summary>
     public static string Share(byte[] png, string name)

@@ -32,7 +32,6 @@ namespace UnityEngine
         int id = ++nextId;
 
         public virtual string name { get => m_Name; set => m_Name = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => name;
         public override bool Equals(object o) => o is Object other && this == other;
         public override int GetHashCode() => id;
@@ -71,7 +70,6 @@ namespace UnityEngine
             if (!IsNull(obj)) Host.destroys.Add((obj, Time.time + t));
         }
         public static void DestroyImmediate(Object obj) => World.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object obj) { }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => World.Live(type).FirstOrDefault();
@@ -172,8 +170,6 @@ namespace UnityEngine
             return World.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
         public static GameObject FindGameObjectWithTag(string tag) => World.objects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => World.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -300,7 +296,6 @@ namespace UnityEngine
         public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var s = lossyScale;

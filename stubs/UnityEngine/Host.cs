@@ -88,7 +88,6 @@ namespace UnityEngine
 
         public static void RegisterScene(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
         internal static int SceneIndex(string name) => scenes.Where(s => s.Value.name == name).Select(s => s.Key).DefaultIfEmpty(-1).First();
-        internal static int SceneCount => scenes.Count;
 
         /// <summary>Loads a registered scene at once (the host's start).</summary>
         public static void LoadScene(int buildIndex)
@@ -227,7 +226,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float smoothDeltaTime => deltaTime;
-        public static float unscaledDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
@@ -277,15 +275,12 @@ namespace UnityEngine
             for (int i = 0; i < mouse.Length; i++) { mouseDown[i] = mouse[i] && !mouseBefore[i]; mouseBefore[i] = mouse[i]; }
         }
 
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetButton(string name) => buttons.Contains(name);
         public static bool GetButtonDown(string name) => buttonsDown.Contains(name);
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
         public static float GetAxisRaw(string name) => GetAxis(name);
-        public static bool GetMouseButton(int button) => mouse[button];
         public static bool GetMouseButtonDown(int button) => mouseDown[button];
-        public static bool anyKey => keys.Count > 0 || buttons.Count > 0 || mouse.Any(m => m);
         public static bool anyKeyDown => keysDown.Count > 0 || buttonsDown.Count > 0 || mouseDown.Any(m => m);
     }
 
@@ -313,7 +308,6 @@ namespace UnityEngine
         }
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
         public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args));
-        public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
         public static void LogErrorFormat(string format, params object[] args) => Write("Error: " + string.Format(format, args));
         public static void LogException(Exception e) { Host.Exceptions.Add(e); Write("Exception: " + e); }
@@ -327,7 +321,6 @@ namespace UnityEngine
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Laser", "Block" };
         public int value;
         public static int NameToLayer(string name) => Array.IndexOf(names, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }

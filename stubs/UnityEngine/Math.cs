@@ -167,7 +167,6 @@ namespace UnityEngine
             if (-maxDelta < d && d < maxDelta) return target;
             return current + Math.Sign(d) * maxDelta;
         }
-        public static bool Approximately(float a, float b) => Math.Abs(a - b) < 1e-6f * Math.Max(1f, Math.Max(Math.Abs(a), Math.Abs(b)));
     }
 
     public struct Color

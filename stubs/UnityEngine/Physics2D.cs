@@ -87,18 +87,9 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
 
         Vector2 force;
-        bool hasMove;
-        Vector2 moveTarget;
 
         // The force is applied at the next physics step: velocity += force / mass * dt.
         public void AddForce(Vector2 force) => this.force += force;
-
-        // The body is put at position at the next physics step (instead of moving by its velocity).
-        public void MovePosition(Vector2 position)
-        {
-            moveTarget = position;
-            hasMove = true;
-        }
 
         internal void Integrate(float dt)
         {
@@ -112,12 +103,7 @@ namespace UnityEngine
             force = Vector2.zero;
 
             Vector3 p = transform.position;
-            if (hasMove)
-            {
-                hasMove = false;
-                transform.position = new Vector3(moveTarget.x, moveTarget.y, p.z);
-            }
-            else if (velocity.x != 0 || velocity.y != 0)
+            if (velocity.x != 0 || velocity.y != 0)
             {
                 transform.position = new Vector3(p.x + velocity.x * dt, p.y + velocity.y * dt, p.z);
             }

@@ -209,7 +209,6 @@ namespace UnityEngine
         }
 
         /// <summary>A copy of the raw pixel bytes (bottom row first).</summary>
-        public byte[] GetRawTextureData() => (byte[])data.Clone();
 
         /// <summary>The texture as a PNG file (8-bit RGB or RGBA, top row first as PNG stores it).</summary>
         public byte[] EncodeToPNG()
@@ -325,7 +324,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => Triggers.Add(name);
         public void SetBool(string name, bool value) => Bools[name] = value;
-        public bool GetBool(string name) => Bools.TryGetValue(name, out var v) && v;
         public void SetInteger(string name, int value) => Integers[name] = value;
         public int GetInteger(string name) => Integers.TryGetValue(name, out var v) ? v : 0;
     }

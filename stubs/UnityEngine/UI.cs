@@ -19,10 +19,8 @@ namespace UnityEngine.Events
             if (call != null) listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
         /// <summary>How many listeners are added (host-readable).</summary>
-        public int listenerCount => listeners.Count;
 
         public void Invoke()
         {
