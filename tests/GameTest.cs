@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,9 @@ public abstract class GameTest : IDisposable
 		MsgDirector.nStage_count = 0;
 		CameraScript.CameraToPlayerActive = true;
 	}
+
+	protected static readonly string Key = SaveLoadManager.CLEAR_SINGLE_STAGE_PREF_KEY;
+	protected static string SaveFile => Path.Combine(Application.persistentDataPath, PlatformSaveUtil.localSaveFileList[0]);
 
 	public void Dispose() => Assert.Empty(Host.Exceptions);
 

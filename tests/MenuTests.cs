@@ -8,7 +8,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-	static readonly string Key = SaveLoadManager.CLEAR_SINGLE_STAGE_PREF_KEY;
 	static int Active => SceneManager.GetActiveScene().buildIndex;
 	static GameObject Selected => EventSystem.current.currentSelectedGameObject;
 	static PlayGamesPlatform Play => PlayGamesPlatform.Instance;

@@ -7,8 +7,6 @@ using Xunit;
 
 public class PlatformTests : GameTest
 {
-	static readonly string Key = SaveLoadManager.CLEAR_SINGLE_STAGE_PREF_KEY;
-	static string SaveFile => Path.Combine(Application.persistentDataPath, PlatformSaveUtil.localSaveFileList[0]);
 	const string Popup = "ConfirmPopup/Panel", Progress = "ProgressMessage/Panel";
 
 	static void Click(string path) => GameObject.Find("Canvas/" + path).GetComponent<Button>().onClick.Invoke();

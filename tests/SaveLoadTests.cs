@@ -6,8 +6,6 @@ using Xunit;
 
 public class SaveLoadTests : GameTest
 {
-	static readonly string Key = SaveLoadManager.CLEAR_SINGLE_STAGE_PREF_KEY;
-	static string SaveFile => Path.Combine(Application.persistentDataPath, PlatformSaveUtil.localSaveFileList[0]);
 
 	[Fact]
 	public void SavedLevelComesBackIntoPlayerPrefs()

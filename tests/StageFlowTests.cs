@@ -121,7 +121,6 @@ public class StageFlowTests : GameTest
 	[Fact]
 	public void BothAtGoalClearStageKeepingHighestProgress()
 	{
-		string key = SaveLoadManager.CLEAR_SINGLE_STAGE_PREF_KEY;
 		Play(3);
 		Col.position += Vector3.down * 0.5f;
 		var warp = GameObject.Find("GoalArea").transform.Find("Goal_Warp").gameObject;
@@ -134,14 +133,14 @@ public class StageFlowTests : GameTest
 		Host.Run(0.5f);
 		Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
 		Assert.Equal(4, GameManager.nLevel);
-		Assert.Equal(3, PlayerPrefs.GetInt(key));
+		Assert.Equal(3, PlayerPrefs.GetInt(Key));
 		Assert.False(Gunner.Goal_On || Collector.Goal_On);
 
-		PlayerPrefs.SetInt(key, 10);
+		PlayerPrefs.SetInt(Key, 10);
 		Gunner.Goal_On = Collector.Goal_On = true;
 		Host.Step();
 		Assert.Equal(5, SceneManager.GetActiveScene().buildIndex);
-		Assert.Equal(10, PlayerPrefs.GetInt(key));
+		Assert.Equal(10, PlayerPrefs.GetInt(Key));
 	}
 
 	[Fact]
