@@ -19,9 +19,6 @@ namespace UnityEngine.Events
             if (call != null) listeners.Add(call);
         }
 
-
-        /// <summary>How many listeners are added (host-readable).</summary>
-
         public void Invoke()
         {
             foreach (var call in listeners.ToArray()) call();
@@ -52,8 +49,6 @@ namespace UnityEngine.UI
     /// <summary>A UI piece that can be selected: Select makes it EventSystem.current's selected object.</summary>
     public class Selectable : Behaviour
     {
-        public bool interactable { get; set; } = true;
-
         public void Select()
         {
             var system = EventSystem.current;
@@ -89,7 +84,7 @@ namespace UnityEngine.EventSystems
     /// <summary>
     /// Keeps the selected UI object. current is the enabled one (set in OnEnable, cleared in
     /// OnDisable). Each Update, a "Submit" button press clicks the selected object's Button when it
-    /// is interactable.
+    /// is enabled.
     /// </summary>
     public class EventSystem : MonoBehaviour
     {
@@ -113,7 +108,7 @@ namespace UnityEngine.EventSystems
             if (!Input.GetButtonDown("Submit")) return;
             if (selected == null || !selected.activeInHierarchy) return;
             var button = selected.GetComponent<Button>();
-            if (button != null && button.enabled && button.interactable) button.onClick.Invoke();
+            if (button != null && button.enabled) button.onClick.Invoke();
         }
 
         internal static void ResetState() => current = null;
