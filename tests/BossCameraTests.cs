@@ -13,15 +13,6 @@ public class BossCameraTests : GameTest
 	static T Add<T>(string n, Transform p, float x = 0, float y = 0) where T : Component => Obj(n, p, x, y).AddComponent<T>();
 	static Transform T(string n) => GameObject.Find(n).transform;
 	static Vector3 V(float x, float y) => new Vector3(x, y, 0);
-	static void Shoot(float x, float y) => UnityEngine.Object.Instantiate(BulletPrefab("Bullet", Direction.UP), V(x, y), Quaternion.identity);
-
-	/// <summary>Stage scene (build index 3), extra objects built in it, run to Play.</summary>
-	static void Stage(Action more = null)
-	{
-		Host.LoadScene(3);
-		if (more != null) Host.Build(more);
-		Host.Run(3.2f);
-	}
 
 	static GateTrigger[] Gates() => new[] { -2f, 2f }.Select(x =>
 	{
@@ -44,7 +35,7 @@ public class BossCameraTests : GameTest
 	static MB218 Fight(float speed = 2)
 	{
 		MB218 m = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			var b = Obj("MB218", null, 0, 4, "MB218");
 			b.AddComponent<Animator>();
@@ -111,7 +102,7 @@ public class BossCameraTests : GameTest
 	[Fact]
 	public void CameraFramesTheTeam()
 	{
-		Stage();
+		Play();
 		var cam = Camera.main;
 		Transform g = T("T1gunner"), c = T("T1collector");
 		g.position = V(-2, 1);
@@ -180,7 +171,7 @@ public class BossCameraTests : GameTest
 	[Fact]
 	public void CameraKeepsItsLimitsAndZoom()
 	{
-		Stage();
+		Play();
 		var cam = Camera.main;
 		var cs = cam.GetComponent<CameraScript>();
 		Transform g = T("T1gunner"), c = T("T1collector");
@@ -212,7 +203,7 @@ public class BossCameraTests : GameTest
 	public void ShakeHandsBackAndPlayerCameraFollowsY()
 	{
 		PlayerCamera pc = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			pc = Add<PlayerCamera>("PlayerCamera", null, 7);
 			pc.PlayerObject = T("T1gunner");
@@ -246,7 +237,7 @@ public class BossCameraTests : GameTest
 	{
 		GameObject grp = null, am = null;
 		Attack_melee_Factroy[] gates = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			var f = Add<MeleeFactroy>("MeleeFactroy", null);
 			grp = Obj("Melee", f.transform, 0, 3);
@@ -263,7 +254,7 @@ public class BossCameraTests : GameTest
 				return a;
 			}).ToArray();
 		});
-		Shoot(0, 2);
+		Shoot("Bullet", Direction.UP, 0, 2);
 		Host.Step(10);
 		Assert.False(grp.activeSelf);
 		Assert.Equal(1, GameManager.me.KillEnemy);
@@ -340,7 +331,7 @@ public class BossCameraTests : GameTest
 		var b = Fight(0);
 		var a = b.GetComponent<MB218_Attack>();
 		var gage = b.transform.Find("gage");
-		Shoot(0, 2);
+		Shoot("Bullet", Direction.UP, 0, 2);
 		Host.Step(10);
 		Assert.Equal(9, b.nHp);
 		Assert.Equal(S.Damaged, b.ENEMY_state);
@@ -348,7 +339,7 @@ public class BossCameraTests : GameTest
 		Assert.False(gage.gameObject.activeSelf);
 		Assert.False(gage.GetChild(9).gameObject.activeSelf);
 		Assert.True(gage.GetChild(8).gameObject.activeSelf);
-		Shoot(0, 2);
+		Shoot("Bullet", Direction.UP, 0, 2);
 		Host.Step(10);
 		Assert.Equal(9, b.nHp);
 		Assert.Null(GameObject.Find("Bullet(Clone)"));

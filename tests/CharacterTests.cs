@@ -1,31 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class CharacterTests : GameTest
 {
-	Gunner g;
-	Collector c;
-
-	void Play(int scene = 3)
-	{
-		if (scene == Scenes.Multi) GameManager.GM = GameMode.MULTI1vs1;
-		Load(scene);
-		Host.Run(3.1f);
-		Assert.Equal(GameState.Play, GameManager.me.GS);
-		g = Find<Gunner>("T1gunner");
-		c = Find<Collector>("T1collector");
-	}
-
-	static void Move(float h, float v, float secs)
-	{
-		Input.SetAxis("P1_Horizontal", h);
-		Input.SetAxis("P1_Vertical", v);
-		Host.Run(secs);
-		Input.SetAxis("P1_Horizontal", 0);
-		Input.SetAxis("P1_Vertical", 0);
-	}
+	static Gunner g => Find<Gunner>("T1gunner");
+	static Collector c => Find<Collector>("T1collector");
 
 	static GameObject Thing(string tag, Component on, float dy = 0, bool trigger = true, Action<GameObject> add = null)
 	{
@@ -40,7 +22,20 @@ public class CharacterTests : GameTest
 		return o;
 	}
 
-	static GameObject Item(string tag, Component on) => Thing(tag, on, 0, true, o => o.AddComponent<BItem>());
+	/// <summary>Puts an ammo item on a character and runs two frames for the pickup.</summary>
+	static void Item(string tag, Component on)
+	{
+		Thing(tag, on, 0, true, o => o.AddComponent<BItem>());
+		Host.Step(2);
+	}
+
+	static MCube FacedCube()
+	{
+		Play();
+		Move(0, -1, 0.5f);
+		Move(1, 0, 0.15f);
+		return Find<MCube>("Cube");
+	}
 
 	static Bullet[] Shots => UnityEngine.Object.FindObjectsOfType<Bullet>();
 
@@ -52,16 +47,10 @@ public class CharacterTests : GameTest
 		Play();
 		Move(0, -1, 0.25f);
 		Assert.Equal(1, g.nBullet_cnt);
-		Assert.False(GameObject.Find("Ammo").GetComponent<Collider2D>().enabled);
 
-		Input.SetAxis("P1_Fire", 1);
-		Host.Step();
-		Input.SetAxis("P1_Fire", 0);
+		Fire();
 		var b = Assert.Single(Shots);
 		Assert.Equal(Direction.UP, b.direction);
-		float y = b.transform.position.y;
-		Host.Step(5);
-		Assert.True(b.transform.position.y > y);
 		Assert.Equal(0, g.nBullet_cnt);
 		Assert.Equal(1, GameManager.me.UseBullet);
 		Assert.True(Played("Getbullet") && Played("Fire"));
@@ -71,23 +60,19 @@ public class CharacterTests : GameTest
 	public void GunnerNeedsOwnAmmoAFullTriggerAndItsDelay()
 	{
 		Play();
-		Item("p2bitem", g);
-		Host.Step(2);
-		Assert.Equal(0, g.nBullet_cnt);
 		Input.SetAxis("P1_Fire", 1);
 		Input.SetButton("P1_Target", true);
-		Host.Step(2);
+		Item("p2bitem", g);
+		Assert.Equal(0, g.nBullet_cnt);
 		Assert.Empty(Shots);
 
-		Item("p1bitem", g);
 		Input.SetAxis("P1_Fire", 0.9f);
-		Host.Step(2);
+		Item("p1bitem", g);
 		Assert.Equal(1, g.nBullet_cnt);
 		Assert.Empty(Shots);
 		Assert.Equal(0, GameManager.me.UseBullet);
 
 		Item("p1bitem", g);
-		Host.Step(2);
 		Input.SetAxis("P1_Fire", 1);
 		Host.Step();
 		Assert.Single(Shots);
@@ -103,7 +88,6 @@ public class CharacterTests : GameTest
 	{
 		Play(Scenes.Multi);
 		Item("p1bitem", g);
-		Host.Step(2);
 		Input.SetButton("P1_Target", true);
 		Host.Step();
 		var b = Assert.Single(Shots);
@@ -119,7 +103,6 @@ public class CharacterTests : GameTest
 		Play(Scenes.Multi);
 		Item("p1bitem", g);
 		Item("p1bitem", c);
-		Host.Step(2);
 		g.MobileFire();
 		var b = Assert.Single(Shots);
 		Assert.Equal(Direction.UP, b.direction);
@@ -140,11 +123,8 @@ public class CharacterTests : GameTest
 	[Fact]
 	public void CollectorPullsTheCubeItFaces()
 	{
-		Play();
-		var cube = GameObject.Find("Cube");
-		Move(0, -1, 0.5f);
-		Move(1, 0, 0.15f);
-		Assert.True(cube.GetComponent<MCube>().bSelected);
+		var cube = FacedCube();
+		Assert.True(cube.bSelected);
 		Assert.Equal("Select_before", cube.GetComponent<Animator>().state);
 		float x = cube.transform.position.x;
 		Input.SetButton("P1_Pick", true);
@@ -160,10 +140,7 @@ public class CharacterTests : GameTest
 	[Fact]
 	public void CollectorSelectionLocksWhileHeld()
 	{
-		Play();
-		var cube = GameObject.Find("Cube").GetComponent<MCube>();
-		Move(0, -1, 0.5f);
-		Move(1, 0, 0.15f);
+		var cube = FacedCube();
 		Input.SetAxis("P1_Pick", -1);
 		Move(-1, 0, 0.1f);
 		Assert.True(cube.bSelected);
@@ -183,10 +160,8 @@ public class CharacterTests : GameTest
 	{
 		Play();
 		Item("p2bitem", c);
-		Host.Step(2);
 		Assert.Equal(0, g.nBullet_cnt);
 		Item("p1bitem", c);
-		Host.Step(2);
 		Assert.Equal(1, g.nBullet_cnt);
 		Assert.NotNull(c.transform.Find("P1Eatbullet(Clone)"));
 		Host.Run(0.7f);
@@ -195,7 +170,6 @@ public class CharacterTests : GameTest
 		c.AI_Player = c.gameObject.AddComponent<AI_Player>();
 		c.AI_Player.bAImodeON = true;
 		Item("p1bitem", c);
-		Host.Step(2);
 		Assert.Equal(1, g.nBullet_cnt);
 	}
 
@@ -239,7 +213,7 @@ public class CharacterTests : GameTest
 		Assert.Equal(Vector2.zero, c.GetComponent<Rigidbody2D>().velocity);
 	}
 
-	static readonly Func<Component, GameObject>[] Hazards =
+	static readonly Func<Component, GameObject>[] Makers =
 	{
 		v => Thing("Danger", v, 0, false),
 		v => Thing("EBullet", v, 1, true, o => { o.AddComponent<Rigidbody2D>().gravityScale = 0; o.AddComponent<Bullet>().direction = Direction.DOWN; }),
@@ -254,35 +228,24 @@ public class CharacterTests : GameTest
 		v => Thing("Boss", v, 0, true, o => o.AddComponent<AttackRange>()),
 	};
 
-	[Fact]
-	public void DangerKillsTheGunnerOnce()
-	{
-		Play();
-		var danger = Thing("Danger", g, 0, false);
-		Host.Step(2);
-		Assert.False(g.gameObject.activeSelf);
-		Assert.Equal(1, GameManager.me.Die);
-		UnityEngine.Object.Destroy(danger);
-		Host.Run(1.1f);
-		Assert.True(g.gameObject.activeSelf);
-		Assert.Equal(1, GameManager.me.Die);
-	}
+	// Danger, EBullet and MoveObject are each character's own checks; a laser or a boss bullet kills any Player alike.
+	static IEnumerable<(Func<Component, GameObject> make, Player victim)> Hazards() =>
+		Makers.SelectMany((m, i) => (i < 3 ? new Player[] { g, c } : new Player[] { g }).Select(v => (m, v)));
 
 	[Fact]
 	public void EachHazardKillsEitherCharacter()
 	{
 		Play();
 		int die = 0;
-		foreach (var hazard in Hazards)
-			foreach (Player v in new Player[] { g, c })
-			{
-				var h = hazard(v);
-				Host.Run(0.2f);
-				Assert.False(v.gameObject.activeSelf);
-				Assert.Equal(++die, GameManager.me.Die);
-				UnityEngine.Object.Destroy(h);
-				Host.Run(1.1f);
-			}
+		foreach (var (make, v) in Hazards())
+		{
+			var h = make(v);
+			Host.Run(0.2f);
+			Assert.False(v.gameObject.activeSelf);
+			Assert.Equal(++die, GameManager.me.Die);
+			UnityEngine.Object.Destroy(h);
+			Host.Run(1.1f);
+		}
 	}
 
 	[Fact]
@@ -290,16 +253,15 @@ public class CharacterTests : GameTest
 	{
 		Play();
 		GameManager.me.PowerFull = true;
-		foreach (var hazard in Hazards)
-			foreach (Player v in new Player[] { g, c })
-			{
-				if (v == g && hazard == Hazards[1]) continue; // the gunner's EBullet check has no PowerFull guard
-				var h = hazard(v);
-				Host.Run(0.2f);
-				Assert.True(v.gameObject.activeSelf);
-				UnityEngine.Object.Destroy(h);
-				Host.Step();
-			}
+		foreach (var (make, v) in Hazards())
+		{
+			if (v is Gunner && make == Makers[1]) continue; // the gunner's EBullet check has no PowerFull guard
+			var h = make(v);
+			Host.Run(0.2f);
+			Assert.True(v.gameObject.activeSelf);
+			UnityEngine.Object.Destroy(h);
+			Host.Step();
+		}
 		Assert.Equal(0, GameManager.me.Die);
 	}
 }

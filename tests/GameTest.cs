@@ -35,5 +35,36 @@ public abstract class GameTest : IDisposable
 		Host.Step();
 	}
 
+	/// <summary>Loads a stage (1vs1 for the multi scene) with extra objects built into it, and runs it to Play.</summary>
+	protected static void Play(int scene = 3, Action build = null)
+	{
+		if (scene == Scenes.Multi) GameManager.GM = GameMode.MULTI1vs1;
+		Host.LoadScene(scene);
+		if (build != null) Host.Build(build);
+		for (int i = 0; i < 400 && GameManager.me.GS != GameState.Play; i++) Host.Step();
+		Assert.Equal(GameState.Play, GameManager.me.GS);
+	}
+
+	/// <summary>Holds team 1's axes for a while, then lets go.</summary>
+	protected static void Move(float h, float v, float secs)
+	{
+		Input.SetAxis("P1_Horizontal", h);
+		Input.SetAxis("P1_Vertical", v);
+		Host.Run(secs);
+		Input.SetAxis("P1_Horizontal", 0);
+		Input.SetAxis("P1_Vertical", 0);
+	}
+
+	/// <summary>Pulls team 1's trigger fully for one frame.</summary>
+	protected static void Fire()
+	{
+		Input.SetAxis("P1_Fire", 1);
+		Host.Step();
+		Input.SetAxis("P1_Fire", 0);
+	}
+
+	protected static Bullet Shoot(string tag, Direction d, float x, float y) =>
+		UnityEngine.Object.Instantiate(Scenes.BulletPrefab(tag, d), new Vector3(x, y, 0), Quaternion.identity).GetComponent<Bullet>();
+
 	protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 }

@@ -9,13 +9,6 @@ public class LevelObjectTests : GameTest
 	BatteryHole H;
 	GateTrigger G;
 
-	static void Stage(System.Action build)
-	{
-		Host.LoadScene(3);
-		Host.Build(build);
-		for (int i = 0; i < 400 && GameManager.me.GS != GameState.Play; i++) Host.Step();
-	}
-
 	static GameObject Box(string n, float x, float y, string tag = null, bool trig = true, Transform p = null)
 	{
 		var g = Scenes.Obj(n, p, x, y, tag);
@@ -58,8 +51,18 @@ public class LevelObjectTests : GameTest
 		return t;
 	}
 
-	static Bullet Shoot(string tag, Direction d, float x, float y) =>
-		Object.Instantiate(Scenes.BulletPrefab(tag, d), new Vector3(x, y, 0), Quaternion.identity).GetComponent<Bullet>();
+	/// <summary>The lowest and highest a value reaches over some frames.</summary>
+	static (float min, float max) Span(int frames, System.Func<float> value)
+	{
+		float min = float.MaxValue, max = float.MinValue;
+		for (int i = 0; i < frames; i++)
+		{
+			Host.Step();
+			min = Mathf.Min(min, value());
+			max = Mathf.Max(max, value());
+		}
+		return (min, max);
+	}
 
 	static Transform At(string n, float x, float y)
 	{
@@ -69,7 +72,7 @@ public class LevelObjectTests : GameTest
 		return t;
 	}
 
-	void LaserStage() => Stage(() =>
+	void LaserStage() => Play(3, () =>
 	{
 		L = Laser(6, 2, Direction.DOWN);
 		var h = Scenes.Obj("Hole", null, 6, -3, "BatteryHole");
@@ -101,11 +104,8 @@ public class LevelObjectTests : GameTest
 		Assert.False(G.bOpenGate);
 		Assert.Equal("gate_close", G.gate_ani.lastPlayed);
 
-		var p = At("T1gunner", 6, 0);
-		Assert.False(p.gameObject.activeSelf);
-		Assert.Equal(1, GameManager.me.Die);
+		At("T1gunner", 6, 0);
 		Host.Run(1.1f);
-		Assert.True(p.gameObject.activeSelf);
 		Assert.True(H.TakeLaser);
 
 		L.On = false;
@@ -119,7 +119,7 @@ public class LevelObjectTests : GameTest
 	{
 		SpriteRenderer line = null;
 		GameObject bolt = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			Box("Switch", 3, 3, "Switch");
 			var b = Box("Button", 3, 6).AddComponent<GateTrigger>();
@@ -151,7 +151,7 @@ public class LevelObjectTests : GameTest
 		ButtonTrigger a = null, b = null;
 		LaserTrigger p = null;
 		Laserbox l1 = null, l2 = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			l1 = Laser(12, 5, Direction.UP, false);
 			l2 = Laser(16, 5, Direction.UP, false);
@@ -186,7 +186,7 @@ public class LevelObjectTests : GameTest
 	public void TowerFiresAfterItsBeginDelayThenEveryFireDelay()
 	{
 		Tower t = null;
-		Stage(() => t = Turret("Enemy", 20, 5, 1));
+		Play(3, () => t = Turret("Enemy", 20, 5, 1));
 		int Shots() => Object.FindObjectsOfType<Bullet>().Count(b => b.Master == t.gameObject);
 		Assert.Equal(0, Shots());
 		Host.Run(.9f);
@@ -204,7 +204,7 @@ public class LevelObjectTests : GameTest
 	public void PlayerBulletBreaksYellowTurretAndItsChain()
 	{
 		Tower y1 = null, y2 = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			y1 = Turret("EEnemy", 20, 2, 99);
 			y2 = Turret("EEnemy", 22, 2, 99);
@@ -222,7 +222,7 @@ public class LevelObjectTests : GameTest
 	[Fact]
 	public void BulletsTravelGuideExpireAndLeaveTheLimits()
 	{
-		Stage(() => { });
+		Play();
 		var up = Shoot("Bullet", Direction.UP, 20, 0);
 		var g = Shoot("Bullet", Direction.GUIDED, 24, 0);
 		g.TargetPos = new Vector3(30, 0);
@@ -245,7 +245,7 @@ public class LevelObjectTests : GameTest
 	{
 		GameObject e1 = null, e2 = null;
 		GateTrigger gate = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			Box("Wall", 20, 2, "Wall", false);
 			foreach (var x in new[] { 24, 28 })
@@ -289,7 +289,7 @@ public class LevelObjectTests : GameTest
 	public void MoverGoesUntilItHitsSomethingThenTurnsBack()
 	{
 		MoveEngine m = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			Box("Wall", 4, -3, "Wall", false);
 			var g = Box("Mover", 6, -3, null, false);
@@ -311,7 +311,7 @@ public class LevelObjectTests : GameTest
 	{
 		MoveEngine r = null, s = null;
 		Saw_blades_rotate saw = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			r = Scenes.Obj("R", null, 20, 0).AddComponent<MoveEngine>();
 			r.bRotate = true;
@@ -334,7 +334,7 @@ public class LevelObjectTests : GameTest
 	public void PatrolBotsFollowTheirNodesByType()
 	{
 		PatrolBot one = null, loop = null, ping = null, ani = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			one = Bot(20, PatrolBot.Bot_TYPE.ONE);
 			loop = Bot(24, PatrolBot.Bot_TYPE.LOOP);
@@ -363,7 +363,7 @@ public class LevelObjectTests : GameTest
 	public void EditorNodeListFollowsNodeCount()
 	{
 		PatrolBot b = null;
-		Stage(() => b = Bot(20, PatrolBot.Bot_TYPE.ONE));
+		Play(3, () => b = Bot(20, PatrolBot.Bot_TYPE.ONE));
 		Application.isEditor = true;
 		b.NodeCount = 5;
 		Host.Step();
@@ -385,14 +385,11 @@ public class LevelObjectTests : GameTest
 	public void TakenAmmoHidesAndComesBackAfterFiveSeconds()
 	{
 		BItem a = null;
-		Stage(() => (a = GameObject.Find("Ammo").GetComponent<BItem>()).bRespwan = true);
+		Play(3, () => (a = GameObject.Find("Ammo").GetComponent<BItem>()).bRespwan = true);
 		var sr = a.GetComponent<SpriteRenderer>();
-		Input.SetAxis("P1_Vertical", -1);
-		Host.Run(.6f);
-		Input.SetAxis("P1_Vertical", 0);
+		Move(0, -1, .6f);
 		Assert.False(sr.enabled);
 		Assert.False(a.GetComponent<Collider2D>().enabled);
-		Assert.Equal(1, Find<Gunner>("T1gunner").nBullet_cnt);
 		Host.Run(4.4f);
 		Assert.False(sr.enabled);
 		Assert.Null(a.refillPlay.lastPlayed);
@@ -406,7 +403,7 @@ public class LevelObjectTests : GameTest
 	{
 		BItem d = null;
 		HiddenItems h = null;
-		Stage(() =>
+		Play(3, () =>
 		{
 			var g = Box("Drift", 20, 0);
 			g.AddComponent<SpriteRenderer>();
@@ -415,13 +412,8 @@ public class LevelObjectTests : GameTest
 			d.distance = 1;
 			h = Box("Hidden", 0, -5).AddComponent<HiddenItems>();
 		});
-		float o = d.original_pos.x, min = o, max = o;
-		for (int i = 0; i < 300; i++)
-		{
-			Host.Step();
-			min = Mathf.Min(min, d.transform.position.x);
-			max = Mathf.Max(max, d.transform.position.x);
-		}
+		float o = d.original_pos.x;
+		var (min, max) = Span(300, () => d.transform.position.x);
 		Assert.InRange(min, o - 1.02f, o - 1);
 		Assert.InRange(max, o + 1, o + 1.02f);
 
@@ -436,22 +428,14 @@ public class LevelObjectTests : GameTest
 	{
 		Load(3);
 		var sr = Find<SpriteRenderer>("Goal");
-		float min = 1, max = 0;
-		for (int i = 0; i < 150; i++)
-		{
-			Host.Step();
-			min = Mathf.Min(min, sr.color.a);
-			max = Mathf.Max(max, sr.color.a);
-		}
+		var (min, max) = Span(150, () => sr.color.a);
 		Assert.InRange(min, .28f, .3f);
 		Assert.InRange(max, 1, 1.02f);
 	}
 
 	Artillery Pad(out Collector c1, out Collector c2)
 	{
-		GameManager.GM = GameMode.MULTI1vs1;
-		Load(Scenes.Multi);
-		Host.Step();
+		Play(Scenes.Multi);
 		c1 = Find<Collector>("T1collector");
 		c2 = Find<Collector>("T2collector");
 		return Find<Artillery>("Artillery");

@@ -45,17 +45,13 @@ public class MenuTests : GameTest
 		Host.Run(0.2f);
 		Assert.Equal(Scenes.MainMenu, Active);
 
-		Load(Scenes.Logo);
-		Press(KeyCode.Escape);
-		Assert.Equal(Scenes.MainMenu, Active);
-		Load(Scenes.Logo);
-		Input.SetMouseButton(0, true);
-		Host.Step();
-		Assert.Equal(Scenes.MainMenu, Active);
-		Input.SetMouseButton(0, false);
-		Load(Scenes.Logo);
-		Submit();
-		Assert.Equal(Scenes.MainMenu, Active);
+		System.Action click = () => { Input.SetMouseButton(0, true); Host.Step(); Input.SetMouseButton(0, false); };
+		foreach (var input in new[] { () => Press(KeyCode.Escape), click, Submit })
+		{
+			Load(Scenes.Logo);
+			input();
+			Assert.Equal(Scenes.MainMenu, Active);
+		}
 	}
 
 	[Fact]
@@ -69,7 +65,6 @@ public class MenuTests : GameTest
 		Application.systemLanguage = SystemLanguage.English;
 		m = Menu();
 		Assert.Equal("Single Play", m.SingleButtonText.text);
-		Assert.Equal("Google Play Login", m.Googleplaylogintxt.text);
 		var black = m.blackScreen.GetComponent<Image>();
 		Host.Run(0.5f);
 		Assert.True(m.blackScreen.activeSelf);

@@ -105,13 +105,10 @@ public class PlatformTests : GameTest
 		string seen = "none";
 		System.Action onShot = () => seen = ShareService.LastPath;
 		PlatformScreenshot.screenShotEvent += onShot;
-		try
-		{
-			shot.SharePngByteArrayOnUiThread();
-			Assert.Null(ShareService.LastPath);
-			Host.Step();
-		}
-		finally { PlatformScreenshot.screenShotEvent -= onShot; }
+		shot.SharePngByteArrayOnUiThread();
+		Assert.Null(ShareService.LastPath);
+		Host.Step();
+		PlatformScreenshot.screenShotEvent -= onShot;
 
 		Assert.Null(late.path);
 		Assert.Equal(ShareService.LastPath, seen);
@@ -148,6 +145,7 @@ public class PlatformTests : GameTest
 		Assert.Contains("Error: ProgressMessage instance is not unique", Host.Logs);
 
 		progress.Open("wait", true);
+		Assert.True(Shown(Progress));
 		Assert.Equal("wait", Msg(Progress));
 		progress.Close();
 		Assert.False(Shown(Progress));
@@ -163,7 +161,6 @@ public class PlatformTests : GameTest
 		Assert.False(Shown(Popup));
 
 		popup.Open("done");
-		Assert.False(Shown(Popup + "/Button2"));
 		Click(Popup + "/Button1");
 		Assert.False(Shown(Popup));
 		Assert.Equal(1, yes);

@@ -6,7 +6,6 @@ using Xunit;
 
 public class SaveLoadTests : GameTest
 {
-
 	[Fact]
 	public void SavedLevelComesBackIntoPlayerPrefs()
 	{

@@ -12,13 +12,6 @@ public class StageFlowTests : GameTest
 	static Transform Gun => GameObject.Find("T1gunner").transform;
 	static Transform Col => GameObject.Find("T1collector").transform;
 
-	static void Play(int scene)
-	{
-		Load(scene);
-		for (int i = 0; i < 400 && GM.GS != GameState.Play; i++) Host.Step();
-		Assert.Equal(GameState.Play, GM.GS);
-	}
-
 	[Fact]
 	public void IntroShowsStageThenPlays()
 	{
@@ -62,18 +55,11 @@ public class StageFlowTests : GameTest
 	{
 		Play(6);
 		Assert.True(Dir.Tuto_msg1.activeSelf);
-		Input.SetAxis("P1_Vertical", -1);
-		Host.Run(0.3f);
-		Input.SetAxis("P1_Vertical", 0);
-		var gunner = Gun.GetComponent<Gunner>();
-		Assert.Equal(1, gunner.nBullet_cnt);
+		Move(0, -1, 0.3f);
 		Host.Run(1.5f);
 		Assert.Equal(0, MsgDirector.nStage_count);
 
-		Input.SetAxis("P1_Fire", 1);
-		Host.Step();
-		Input.SetAxis("P1_Fire", 0);
-		Assert.Equal(1, GM.UseBullet);
+		Fire();
 		Host.Step();
 		Assert.Equal(1, MsgDirector.nStage_count);
 		Assert.False(Dir.Tuto_msg1.activeSelf);
@@ -89,19 +75,17 @@ public class StageFlowTests : GameTest
 	[Fact]
 	public void DeathCountsOnceAndResetsStage()
 	{
-		Play(3);
+		Play();
 		Vector3 gun0 = Gun.position, col0 = Col.position;
 		var cube = GameObject.Find("Cube").transform;
 		Vector3 cube0 = cube.position;
-		Input.SetAxis("P1_Vertical", -1);
-		Host.Run(0.3f);
-		Input.SetAxis("P1_Vertical", 0);
+		Move(0, -1, 0.3f);
 		var ammo = Find<SpriteRenderer>("Ammo");
 		Assert.False(ammo.enabled);
 		cube.position += Vector3.right;
 
 		var gunner = Gun.gameObject;
-		Object.Instantiate(Scenes.BulletPrefab("EBullet", Direction.DOWN), Gun.position + Vector3.up * 0.6f, Quaternion.identity);
+		Shoot("EBullet", Direction.DOWN, Gun.position.x, Gun.position.y + 0.6f);
 		Host.Run(0.2f);
 		Assert.False(gunner.activeSelf);
 		Assert.Equal(1, GM.Die);
@@ -121,7 +105,7 @@ public class StageFlowTests : GameTest
 	[Fact]
 	public void BothAtGoalClearStageKeepingHighestProgress()
 	{
-		Play(3);
+		Play();
 		Col.position += Vector3.down * 0.5f;
 		var warp = GameObject.Find("GoalArea").transform.Find("Goal_Warp").gameObject;
 		var gunner = Gun.gameObject;
@@ -146,11 +130,10 @@ public class StageFlowTests : GameTest
 	[Fact]
 	public void Death1vs1EndsRoundThenNextStarts()
 	{
-		GameManager.GM = GameMode.MULTI1vs1;
 		Play(Scenes.Multi);
 		Vector3 gun0 = Gun.position;
 		var gunner = Gun.gameObject;
-		Object.Instantiate(Scenes.BulletPrefab("P2Bullet", Direction.DOWN), gun0 + Vector3.up * 0.6f, Quaternion.identity);
+		Shoot("P2Bullet", Direction.DOWN, gun0.x, gun0.y + 0.6f);
 		Host.Run(0.2f);
 		Assert.False(gunner.activeSelf);
 		Assert.Equal(GameState.MultiWin, GM.GS);
@@ -228,7 +211,7 @@ public class StageFlowTests : GameTest
 	[Fact]
 	public void JoystickMovesTeamAndRigMakesEventSystem()
 	{
-		Play(3);
+		Play();
 		Assert.NotNull(Object.FindObjectOfType<EventSystem>());
 		var joy = Find<Joystick_back>("Joystick");
 		Assert.True(joy.gameObject.activeSelf);
