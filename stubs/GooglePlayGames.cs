@@ -5,9 +5,9 @@
 // ISocialPlatform members. It signs a local user in (Authenticate), keeps the scores reported while
 // signed in and counts the leaderboard / achievement UI shows made while signed in.
 // Its one saved-games slot (for the Platform layer's CloudSave / CloudLoad) is a file in a folder
-// that stands in for the server: SavedGamesFolder, settable, by default a fresh folder under the
-// temp path. Saved games need the configuration's EnableSavedGames and a signed-in user, as the
-// real service does. Callbacks are called at once (there is no network to wait for).
+// that stands in for the server, a fresh folder under the temp path. Saved games need the
+// configuration's EnableSavedGames and a signed-in user, as the real service does. Callbacks are
+// called at once (there is no network to wait for).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,21 +20,19 @@ namespace GooglePlayGames.BasicApi
     public class PlayGamesClientConfiguration
     {
         /// <summary>Whether the saved-games slot may be used.</summary>
-        public bool SavedGamesEnabled { get; }
-
-        PlayGamesClientConfiguration(bool savedGames) { SavedGamesEnabled = savedGames; }
+        public bool SavedGamesEnabled { get; private set; }
 
         public class Builder
         {
-            bool savedGames;
+            readonly PlayGamesClientConfiguration config = new PlayGamesClientConfiguration();
 
             public Builder EnableSavedGames()
             {
-                savedGames = true;
+                config.SavedGamesEnabled = true;
                 return this;
             }
 
-            public PlayGamesClientConfiguration Build() => new PlayGamesClientConfiguration(savedGames);
+            public PlayGamesClientConfiguration Build() => config;
         }
     }
 
@@ -48,8 +46,6 @@ namespace GooglePlayGames.BasicApi
         NotEnabled,
         /// <summary>Load only: the slot is empty.</summary>
         NothingSaved,
-        /// <summary>The server folder could not be read or written.</summary>
-        Error,
     }
 }
 
@@ -59,9 +55,6 @@ namespace GooglePlayGames
 
     public class PlayGamesPlatform : ISocialPlatform
     {
-        /// <summary>The slot's file name inside <see cref="SavedGamesFolder"/>.</summary>
-        public const string SlotFileName = "savedgame.bin";
-
         static PlayGamesPlatform instance;
         static string savedGamesFolder;
 
@@ -69,40 +62,27 @@ namespace GooglePlayGames
         public static bool DebugLogEnabled { get; set; }
 
         /// <summary>The one instance; made with saved games off if InitializeInstance was not called.</summary>
-        public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform(new PlayGamesClientConfiguration.Builder().Build());
+        public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform { Configuration = new PlayGamesClientConfiguration() };
 
-        /// <summary>The folder standing in for the saved-games server. Settable; by default a fresh folder under the temp path.</summary>
-        public static string SavedGamesFolder
-        {
-            get => savedGamesFolder ??= Path.Combine(Path.GetTempPath(), "PlayGamesServer-" + Guid.NewGuid().ToString("N"));
-            set => savedGamesFolder = value;
-        }
-
-        /// <summary>The slot's file.</summary>
-        public static string SlotPath => Path.Combine(SavedGamesFolder, SlotFileName);
+        /// <summary>The slot's file, in the folder standing in for the saved-games server.</summary>
+        public static string SlotPath => Path.Combine(savedGamesFolder ??= Path.Combine(Path.GetTempPath(), "PlayGamesServer-" + Guid.NewGuid().ToString("N")), "savedgame.bin");
 
         /// <summary>Sets the configuration; a later call keeps the instance (and its signed-in user) and only changes it.</summary>
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            if (configuration == null) throw new ArgumentNullException(nameof(configuration));
-            if (instance == null) instance = new PlayGamesPlatform(configuration);
-            else instance.configuration = configuration;
+            Instance.Configuration = configuration;
             Log("InitializeInstance (saved games " + (configuration.SavedGamesEnabled ? "on" : "off") + ")");
         }
 
         /// <summary>Makes this service the one Social speaks to (Social.Active).</summary>
-        public static PlayGamesPlatform Activate()
+        public static void Activate()
         {
-            var platform = Instance;
-            Social.Active = platform;
+            Social.Active = Instance;
             Log("Activate");
-            return platform;
         }
 
-        PlayGamesClientConfiguration configuration;
-
         /// <summary>The configuration in use.</summary>
-        public PlayGamesClientConfiguration Configuration => configuration;
+        public PlayGamesClientConfiguration Configuration { get; private set; }
 
         /// <summary>The local user; its succeeds decides what Authenticate calls back.</summary>
         public readonly LocalSocialPlatform.LocalUser user = new LocalSocialPlatform.LocalUser { userName = "PlayGamesPlayer", id = "g-local-0" };
@@ -113,11 +93,6 @@ namespace GooglePlayGames
         /// <summary>Achievement UI shows made while signed in.</summary>
         public int AchievementShows;
 
-        PlayGamesPlatform(PlayGamesClientConfiguration configuration)
-        {
-            this.configuration = configuration;
-        }
-
         public ILocalUser localUser => user;
 
         /// <summary>Keeps the score and calls back true when signed in; calls back false otherwise.</summary>
@@ -126,7 +101,7 @@ namespace GooglePlayGames
             bool ok = user.authenticated;
             if (ok) Scores.Add(new ReportedScore(score, board));
             Log("ReportScore " + score + " to " + board + (ok ? "" : ": not signed in"));
-            callback?.Invoke(ok);
+            callback(ok);
         }
 
         /// <summary>Counts a show when signed in; otherwise nothing is shown.</summary>
@@ -146,22 +121,14 @@ namespace GooglePlayGames
         /// <summary>Writes the bytes to the saved-games slot (replacing what it held), then calls back the status.</summary>
         public void SaveGame(byte[] data, Action<SavedGameStatus> callback)
         {
-            if (data == null) throw new ArgumentNullException(nameof(data));
             var status = CanUseSavedGames();
             if (status == SavedGameStatus.Success)
             {
-                try
-                {
-                    Directory.CreateDirectory(SavedGamesFolder);
-                    File.WriteAllBytes(SlotPath, data);
-                }
-                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-                {
-                    status = SavedGameStatus.Error;
-                }
+                Directory.CreateDirectory(Path.GetDirectoryName(SlotPath));
+                File.WriteAllBytes(SlotPath, data);
             }
             Log("SaveGame " + data.Length + " bytes: " + status);
-            callback?.Invoke(status);
+            callback(status);
         }
 
         /// <summary>Reads the saved-games slot back and calls back the status and the bytes (null unless Success; NothingSaved when empty).</summary>
@@ -171,23 +138,16 @@ namespace GooglePlayGames
             byte[] data = null;
             if (status == SavedGameStatus.Success)
             {
-                try
-                {
-                    if (File.Exists(SlotPath)) data = File.ReadAllBytes(SlotPath);
-                    else status = SavedGameStatus.NothingSaved;
-                }
-                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-                {
-                    status = SavedGameStatus.Error;
-                }
+                if (File.Exists(SlotPath)) data = File.ReadAllBytes(SlotPath);
+                else status = SavedGameStatus.NothingSaved;
             }
-            Log("LoadGame: " + status + (data != null ? " (" + data.Length + " bytes)" : ""));
-            callback?.Invoke(status, data);
+            Log("LoadGame: " + status);
+            callback(status, data);
         }
 
         SavedGameStatus CanUseSavedGames()
         {
-            if (!configuration.SavedGamesEnabled) return SavedGameStatus.NotEnabled;
+            if (!Configuration.SavedGamesEnabled) return SavedGameStatus.NotEnabled;
             if (!user.authenticated) return SavedGameStatus.NotAuthenticated;
             return SavedGameStatus.Success;
         }

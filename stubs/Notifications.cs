@@ -1,13 +1,11 @@
 // Stand-in for the phone's local notification service (the OS scheduler that the Platform layer's
 // ClearAllNotifications speaks to); it cannot be had here. It only holds the pending
 // notifications: Schedule adds one, CancelAll removes them all, Pending lists them.
-using System;
 using System.Collections.Generic;
 
 /// <summary>A notification waiting to be shown.</summary>
 public class LocalNotification
 {
-    public int id;
     public string title;
     public string text;
     /// <summary>Seconds from scheduling until it shows.</summary>
@@ -19,35 +17,15 @@ public class LocalNotification
 public static class NotificationService
 {
     static readonly List<LocalNotification> pending = new List<LocalNotification>();
-    static int nextId = 1;
 
     /// <summary>The notifications waiting to be shown, in the order they were scheduled.</summary>
     public static IReadOnlyList<LocalNotification> Pending => pending;
 
-    /// <summary>Schedules a notification and returns its id.</summary>
-    public static int Schedule(string title, string text, float delaySeconds, float repeatSeconds = 0f)
-    {
-        var n = new LocalNotification
-        {
-            id = nextId++,
-            title = title,
-            text = text,
-            delaySeconds = delaySeconds,
-            repeatSeconds = repeatSeconds,
-        };
-        pending.Add(n);
-        return n.id;
-    }
+    public static void Schedule(string title, string text, float delaySeconds, float repeatSeconds = 0f) =>
+        pending.Add(new LocalNotification { title = title, text = text, delaySeconds = delaySeconds, repeatSeconds = repeatSeconds });
 
     /// <summary>Cancels every pending notification, repeating ones included.</summary>
-    public static void CancelAll()
-    {
-        pending.Clear();
-    }
+    public static void CancelAll() => pending.Clear();
 
-    internal static void ResetState()
-    {
-        pending.Clear();
-        nextId = 1;
-    }
+    internal static void ResetState() => pending.Clear();
 }

@@ -1,14 +1,13 @@
 // Stand-in for PolyNav's PolyNavAgent, the outside 2D path-finding package the boss's page-2 walk
 // (MB218_Page2Move) uses; it cannot be had here. There is no navigation mesh: the agent walks
-// straight to its goal at maxSpeed units per second, one step each Update, and calls back true on
-// arrival. Only the members the game calls: SetDestination, Stop (and the maxSpeed setting).
+// straight to its goal at 3.5 units per second (PolyNav's default speed), one step each Update,
+// and calls back true on arrival. Only the members the game calls: SetDestination and Stop.
 using System;
 using UnityEngine;
 
 public class PolyNavAgent : MonoBehaviour
 {
-    /// <summary>Walking speed in units per second.</summary>
-    public float maxSpeed = 3.5f;
+    const float maxSpeed = 3.5f;
 
     bool moving;
     Vector2 goal;
@@ -16,19 +15,15 @@ public class PolyNavAgent : MonoBehaviour
 
     /// <summary>Walks straight to goal from the next Update on; callback(true) is called on arrival.
     /// A new destination replaces the one before (whose callback is then not called).</summary>
-    public void SetDestination(Vector2 goal, Action<bool> callback = null)
+    public void SetDestination(Vector2 goal, Action<bool> callback)
     {
         this.goal = goal;
         this.callback = callback;
         moving = true;
     }
 
-    /// <summary>Halts the agent where it stands; the pending callback is dropped.</summary>
-    public void Stop()
-    {
-        moving = false;
-        callback = null;
-    }
+    /// <summary>Halts the agent where it stands; the pending callback is not called.</summary>
+    public void Stop() => moving = false;
 
     void Update()
     {
@@ -40,9 +35,7 @@ public class PolyNavAgent : MonoBehaviour
         if (next == target)
         {
             moving = false;
-            var done = callback;
-            callback = null;
-            done?.Invoke(true);
+            callback(true);
         }
     }
 }

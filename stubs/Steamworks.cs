@@ -4,19 +4,12 @@
 namespace Steamworks
 {
     /// <summary>A Steam user id.</summary>
-    public struct CSteamID
-    {
-        public ulong m_SteamID;
-
-        public CSteamID(ulong id) { m_SteamID = id; }
-
-        public override string ToString() => m_SteamID.ToString();
-    }
+    public struct CSteamID { }
 
     public static class SteamUser
     {
-        /// <summary>No Steam user is signed in: the empty id 0.</summary>
-        public static CSteamID GetSteamID() => new CSteamID(0);
+        /// <summary>No Steam user is signed in: the empty id.</summary>
+        public static CSteamID GetSteamID() => default;
     }
 
     public static class SteamFriends

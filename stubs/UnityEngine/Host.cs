@@ -2,11 +2,9 @@
 // application settings and the log. `Host` is the host-side surface (not Unity API) that the
 // example host and the tests drive.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -25,10 +23,10 @@ namespace UnityEngine
         internal static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
         internal static readonly List<MonoBehaviour> deferred = new List<MonoBehaviour>();
         internal static int deferDepth;
-        internal static bool makingAsset;
         internal static int pendingScene = -1;
         internal static AsyncOperation pendingOperation;
         internal static Scene activeScene = new Scene { buildIndex = -1, name = "" };
+        const float FixedStep = 0.02f;
         static float fixedAccumulator;
 
         /// <summary>A fresh world: no objects, time 0, no input, a new persistentDataPath; every stub's static state cleared.</summary>
@@ -39,7 +37,6 @@ namespace UnityEngine
             destroys.Clear();
             deferred.Clear();
             deferDepth = 0;
-            makingAsset = false;
             pendingScene = -1;
             pendingOperation = null;
             activeScene = new Scene { buildIndex = -1, name = "" };
@@ -54,19 +51,26 @@ namespace UnityEngine
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N"));
             Application.systemLanguage = SystemLanguage.English;
             Application.isEditor = false;
-            foreach (var t in typeof(Host).Assembly.GetTypes())
-            {
-                if (t == typeof(Input) || t.ContainsGenericParameters) continue;
-                var m = t.GetMethod("ResetState", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-                m?.Invoke(null, null);
-            }
+            Random.ResetState();
+            Physics2D.ResetState();
+            AudioSource.AllPlayed.Clear();
+            GUI.Labels.Clear();
+            PlayerPrefs.ResetState();
+            Resources.ResetState();
+            Social.ResetState();
+            EventSystems.EventSystem.ResetState();
+            GooglePlayGames.PlayGamesPlatform.ResetState();
+            NotificationService.ResetState();
+            MailService.ResetState();
+            ShareService.ResetState();
         }
 
         /// <summary>A GameObject that is an asset (a prefab): outside the world until instantiated.</summary>
         public static GameObject Prefab(string name)
         {
-            makingAsset = true;
-            try { return new GameObject(name); } finally { makingAsset = false; }
+            var g = new GameObject(name) { isAsset = true };
+            World.objects.Remove(g);
+            return g;
         }
 
         /// <summary>Runs a builder as a scene load does: Awake/OnEnable of what it makes run after it returns.</summary>
@@ -113,12 +117,12 @@ namespace UnityEngine
             Input.BeginFrame();
             Starts();
             fixedAccumulator += TimeStep;
-            while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
+            while (fixedAccumulator >= FixedStep - 1e-6f)
             {
-                fixedAccumulator -= Time.fixedDeltaTime;
-                Time.deltaTime = Time.fixedDeltaTime;
+                fixedAccumulator -= FixedStep;
+                Time.deltaTime = FixedStep;
                 Each("FixedUpdate");
-                Physics2D.Step(Time.fixedDeltaTime);
+                Physics2D.Step(FixedStep);
             }
             Time.deltaTime = TimeStep;
             Starts();
@@ -165,8 +169,7 @@ namespace UnityEngine
                     if (co.done || co.endOfFrame != endOfFrame) continue;
                     if (!endOfFrame && co.yieldFrame >= Time.frameCount) continue;
                     if (co.waitUntil > Time.time + 1e-5f) continue;
-                    if (co.waitingOn is Coroutine c && !c.done) continue;
-                    if (co.waitingOn is AsyncOperation op && !op.isDone) continue;
+                    if (co.waitingOn != null && !co.waitingOn.done) continue;
                     Advance(co);
                 }
                 mb.coroutines.RemoveAll(c => c.done);
@@ -180,27 +183,14 @@ namespace UnityEngine
             co.endOfFrame = false;
             co.waitingOn = null;
             co.yieldFrame = Time.frameCount;
-            while (!co.done && co.owner)
+            try { if (!co.routine.MoveNext()) co.done = true; }
+            catch (Exception e) { Debug.LogException(e); co.done = true; return; }
+            if (co.done) return;
+            switch (co.routine.Current)
             {
-                var top = co.stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); co.done = true; return; }
-                if (!more)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0) co.done = true;
-                    continue;
-                }
-                switch (top.Current)
-                {
-                    case WaitForSeconds w: co.waitUntil = Time.time + w.seconds; return;
-                    case WaitForEndOfFrame _: co.endOfFrame = true; return;
-                    case Coroutine c: co.waitingOn = c; return;
-                    case AsyncOperation op: co.waitingOn = op; return;
-                    case IEnumerator e: co.stack.Push(e); continue;
-                    default: return;
-                }
+                case WaitForSeconds w: co.waitUntil = Time.time + w.seconds; break;
+                case WaitForEndOfFrame _: co.endOfFrame = true; break;
+                case Coroutine c: co.waitingOn = c; break;
             }
         }
 
@@ -226,21 +216,18 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float smoothDeltaTime => deltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get; private set; }
-        public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
+        internal static int frameCount;
 
-        internal static void Reset() { deltaTime = 0; time = 0; frameCount = 0; fixedDeltaTime = 0.02f; timeScale = 1f; }
+        internal static void Reset() { deltaTime = 0; time = 0; frameCount = 0; }
         internal static void BeginFrame(float dt) { deltaTime = dt; time += dt; frameCount++; }
     }
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space,
+        None, Return, Escape, Space,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow, DownArrow, RightArrow, LeftArrow,
-        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        UpArrow, DownArrow, RightArrow, LeftArrow, F4,
     }
 
     public static class Input
@@ -249,7 +236,6 @@ namespace UnityEngine
         static readonly HashSet<string> buttons = new HashSet<string>(), buttonsBefore = new HashSet<string>(), buttonsDown = new HashSet<string>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly bool[] mouse = new bool[3], mouseBefore = new bool[3], mouseDown = new bool[3];
-        public static Vector3 mousePosition { get; set; }
 
         // Host side: what the player holds now.
         public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
@@ -263,7 +249,6 @@ namespace UnityEngine
             buttons.Clear(); buttonsBefore.Clear(); buttonsDown.Clear();
             axes.Clear();
             Array.Clear(mouse); Array.Clear(mouseBefore); Array.Clear(mouseDown);
-            mousePosition = Vector3.zero;
         }
 
         internal static void BeginFrame()
@@ -278,13 +263,12 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetButton(string name) => buttons.Contains(name);
         public static bool GetButtonDown(string name) => buttonsDown.Contains(name);
-        public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
+        public static float GetAxisRaw(string name) => axes.GetValueOrDefault(name);
         public static bool GetMouseButtonDown(int button) => mouseDown[button];
         public static bool anyKeyDown => keysDown.Count > 0 || buttonsDown.Count > 0 || mouseDown.Any(m => m);
     }
 
-    public enum SystemLanguage { English, Japanese, Korean, ChineseTraditional, ChineseSimplified, Unknown }
+    public enum SystemLanguage { English, Japanese, Korean, ChineseTraditional, ChineseSimplified }
 
     public static class Application
     {
@@ -312,17 +296,31 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) => Write("Error: " + string.Format(format, args));
         public static void LogException(Exception e) { Host.Exceptions.Add(e); Write("Exception: " + e); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
-    public struct LayerMask
+    public static class LayerMask
     {
         // The project's layer settings.
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Laser", "Block" };
-        public int value;
         public static int NameToLayer(string name) => Array.IndexOf(names, name);
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
+    }
+
+    /// <summary>An asynchronous scene load: progress climbs to 0.9 over a few frames, then the scene loads.</summary>
+    public class AsyncOperation
+    {
+        readonly int scene;
+        public float progress { get; private set; }
+        public bool isDone { get; private set; }
+        internal AsyncOperation(int scene) { this.scene = scene; }
+
+        internal bool Tick()
+        {
+            if (progress < 0.9f) { progress = Math.Min(0.9f, progress + 0.3f); return false; }
+            progress = 1f;
+            isDone = true;
+            Host.pendingScene = scene;
+            return true;
+        }
     }
 }
 
@@ -341,27 +339,5 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) => Host.pendingScene = sceneBuildIndex;
         public static void LoadScene(string sceneName) => LoadScene(Host.SceneIndex(sceneName));
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Host.pendingOperation = new AsyncOperation(sceneBuildIndex);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(Host.SceneIndex(sceneName));
-    }
-}
-
-namespace UnityEngine
-{
-    /// <summary>An asynchronous scene load: progress climbs to 0.9 over a few frames, then the scene loads.</summary>
-    public class AsyncOperation : YieldInstruction
-    {
-        readonly int scene;
-        public float progress { get; private set; }
-        public bool isDone { get; private set; }
-        internal AsyncOperation(int scene) { this.scene = scene; }
-
-        internal bool Tick()
-        {
-            if (progress < 0.9f) { progress = Math.Min(0.9f, progress + 0.3f); return false; }
-            progress = 1f;
-            isDone = true;
-            Host.pendingScene = scene;
-            return true;
-        }
     }
 }

@@ -7,229 +7,102 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// Saved preferences, kept in "PlayerPrefs.txt" under Application.persistentDataPath and written
-    /// on every change, so they survive a restart. The file is read again whenever that path changes.
+    /// Saved preferences, kept in "PlayerPrefs.txt" (an "int\tkey\tvalue" line each) under
+    /// Application.persistentDataPath and written on every change, so they survive a restart.
     /// </summary>
     public static class PlayerPrefs
     {
-        public const string FileName = "PlayerPrefs.txt";
+        static Dictionary<string, int> ints;
 
-        static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        static string loadedFrom;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
-        /// <summary>The file the preferences of the current persistentDataPath are kept in.</summary>
-        public static string FilePath => Path.Combine(Application.persistentDataPath, FileName);
+        static Dictionary<string, int> Ints => ints ??= File.Exists(FilePath)
+            ? File.ReadAllLines(FilePath).Select(l => l.Split('\t')).ToDictionary(p => p[1], p => int.Parse(p[2], CultureInfo.InvariantCulture))
+            : new Dictionary<string, int>();
 
-        static void Load()
-        {
-            string path = FilePath;
-            if (path == loadedFrom) return;
-            ints.Clear();
-            loadedFrom = path;
-            if (!File.Exists(path)) return;
-            foreach (var line in File.ReadAllLines(path, Encoding.UTF8))
-            {
-                var parts = line.Split('\t');
-                if (parts.Length != 3 || parts[0] != "int") continue;
-                if (int.TryParse(parts[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out int v))
-                    ints[Unescape(parts[1])] = v;
-            }
-        }
+        static void Write() => File.WriteAllLines(FilePath, Ints.Select(kv => "int\t" + kv.Key + "\t" + kv.Value.ToString(CultureInfo.InvariantCulture)));
 
-        static void Write()
-        {
-            string path = FilePath;
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            var sb = new StringBuilder();
-            foreach (var kv in ints.OrderBy(k => k.Key, StringComparer.Ordinal))
-                sb.Append("int\t").Append(Escape(kv.Key)).Append('\t')
-                  .Append(kv.Value.ToString(CultureInfo.InvariantCulture)).Append('\n');
-            File.WriteAllText(path, sb.ToString(), new UTF8Encoding(false));
-        }
-
-        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-
-        static string Unescape(string s)
-        {
-            var sb = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                if (s[i] == '\\' && i + 1 < s.Length)
-                {
-                    char c = s[++i];
-                    sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
-                }
-                else sb.Append(s[i]);
-            }
-            return sb.ToString();
-        }
-
-        public static int GetInt(string key) => GetInt(key, 0);
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            Load();
-            return ints.TryGetValue(key, out int v) ? v : defaultValue;
-        }
+        public static int GetInt(string key, int defaultValue = 0) => Ints.TryGetValue(key, out int v) ? v : defaultValue;
 
         public static void SetInt(string key, int value)
         {
-            Load();
-            ints[key] = value;
+            Ints[key] = value;
             Write();
         }
 
-        public static bool HasKey(string key)
-        {
-            Load();
-            return ints.ContainsKey(key);
-        }
+        public static bool HasKey(string key) => Ints.ContainsKey(key);
 
         public static void DeleteKey(string key)
         {
-            Load();
-            if (ints.Remove(key)) Write();
+            if (Ints.Remove(key)) Write();
         }
 
         public static void DeleteAll()
         {
-            Load();
-            ints.Clear();
+            Ints.Clear();
             Write();
         }
 
         /// <summary>Every change is already written; this writes the file once more.</summary>
-        public static void Save()
-        {
-            Load();
-            Write();
-        }
+        public static void Save() => Write();
 
-        internal static void ResetState()
-        {
-            ints.Clear();
-            loadedFrom = null;
-        }
+        internal static void ResetState() => ints = null;
     }
 
     /// <summary>
     /// Assets under the game's Resources folder (Path.Combine(AppContext.BaseDirectory, "Resources"),
     /// shipped from src/Resources/). A path names a file without its extension; the file becomes a
-    /// blank asset named after it: a Sprite, an AudioClip or a GameObject (a prefab, Host.Prefab).
-    /// The same path and type give the same asset until Host.Reset.
+    /// blank asset of the type asked for, named after it: a Sprite, an AudioClip or a GameObject (a
+    /// prefab, Host.Prefab). The same file and type give the same asset until Host.Reset.
     /// </summary>
     public static class Resources
     {
         static readonly Dictionary<(string file, Type type), Object> cache = new Dictionary<(string, Type), Object>();
+        static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        /// <summary>The folder the assets are read from.</summary>
-        public static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
-
-        static readonly string[] audioExt = { ".wav", ".mp3", ".ogg", ".aif", ".aiff" };
-        static readonly string[] imageExt = { ".png", ".jpg", ".jpeg", ".psd", ".tga", ".gif", ".bmp" };
-
-        /// <summary>The asset type a file's extension stands for; null when the extension says nothing (any type may load it).</summary>
-        static Type KindOf(string file)
+        static T Make<T>(string file) where T : Object
         {
-            string ext = Path.GetExtension(file).ToLowerInvariant();
-            if (audioExt.Contains(ext)) return typeof(AudioClip);
-            if (imageExt.Contains(ext)) return typeof(Sprite);
-            if (ext == ".prefab") return typeof(GameObject);
-            return null;
-        }
-
-        static bool Fits(string file, Type wanted)
-        {
-            Type kind = KindOf(file);
-            return kind == null || wanted == typeof(Object) || wanted.IsAssignableFrom(kind);
-        }
-
-        static Object Make(string file, Type wanted)
-        {
-            Type type = wanted == typeof(Object) ? KindOf(file) : wanted;
-            if (type == null) return null;
-            var key = (file, type);
-            if (cache.TryGetValue(key, out var cached) && cached) return cached;
-            string name = Path.GetFileNameWithoutExtension(file);
-            Object asset;
-            if (type == typeof(GameObject)) asset = Host.Prefab(name);
-            else if (type == typeof(Sprite)) asset = new Sprite { name = name };
-            else if (type == typeof(AudioClip)) asset = new AudioClip { name = name };
-            else return null;
-            cache[key] = asset;
-            return asset;
-        }
-
-        static IEnumerable<string> Files(string dir) =>
-            Directory.Exists(dir)
-                ? Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
-                                         .OrderBy(f => f, StringComparer.Ordinal)
-                : Enumerable.Empty<string>();
-
-        static Object LoadOf(string path, Type wanted)
-        {
-            if (string.IsNullOrEmpty(path)) return null;
-            string rel = path.Replace('\\', '/').Trim('/');
-            string dir = Path.Combine(Root, Path.GetDirectoryName(rel.Replace('/', Path.DirectorySeparatorChar)) ?? "");
-            string name = Path.GetFileName(rel);
-            var candidates = Files(dir).Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase))
-                                       .OrderBy(f => Path.GetFileNameWithoutExtension(f) == name ? 0 : 1)
-                                       .ToList();
-            foreach (var file in candidates)
-                if (Fits(file, wanted))
-                {
-                    var asset = Make(file, wanted);
-                    if (asset != null) return asset;
-                }
-            return null;
-        }
-
-        public static T Load<T>(string path) where T : Object => (T)LoadOf(path, typeof(T));
-
-        public static Object Load(string path) => LoadOf(path, typeof(Object));
-
-        /// <summary>Every asset of type T in the folder at path and its subfolders (or the one file at path), in file-name order.</summary>
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string rel = (path ?? "").Replace('\\', '/').Trim('/');
-            string dir = Path.Combine(Root, rel.Replace('/', Path.DirectorySeparatorChar));
-            var result = new List<T>();
-            if (Directory.Exists(dir))
+            if (!cache.TryGetValue((file, typeof(T)), out var asset))
             {
-                foreach (var file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
-                                              .Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
-                                              .OrderBy(f => f, StringComparer.Ordinal))
-                    if (Fits(file, typeof(T)) && Make(file, typeof(T)) is T asset) result.Add(asset);
+                string name = Path.GetFileNameWithoutExtension(file);
+                if (typeof(T) == typeof(GameObject)) asset = Host.Prefab(name);
+                else if (typeof(T) == typeof(Sprite)) asset = new Sprite { name = name };
+                else asset = new AudioClip { name = name };
+                cache[(file, typeof(T))] = asset;
             }
-            else if (rel.Length > 0 && LoadOf(rel, typeof(T)) is T one)
-                result.Add(one);
-            return result.ToArray();
+            return (T)asset;
         }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            string file = Directory.GetFiles(Path.Combine(root, Path.GetDirectoryName(path)), Path.GetFileName(path) + ".*").FirstOrDefault();
+            return file == null ? null : Make<T>(file);
+        }
+
+        /// <summary>Every file in the folder at path, as assets of type T.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object =>
+            Directory.GetFiles(Path.Combine(root, path)).Select(Make<T>).ToArray();
 
         internal static void ResetState() => cache.Clear();
     }
 
     /// <summary>
-    /// The sign-in service. <see cref="Active"/> is the platform in use: by default
-    /// <see cref="Local"/>, a local stand-in; the Play Games stand-in sets it on Activate.
+    /// The sign-in service. <see cref="Active"/> is the platform in use: by default a
+    /// <see cref="LocalSocialPlatform"/>; the Play Games stand-in sets it on Activate.
     /// </summary>
     public static class Social
     {
         static ISocialPlatform active;
 
-        /// <summary>The local stand-in of this world (host-readable: scores and UI counts).</summary>
-        public static LocalSocialPlatform Local { get; private set; } = new LocalSocialPlatform();
-
-        /// <summary>The platform Social speaks to; setting null puts the local stand-in back.</summary>
+        /// <summary>The platform Social speaks to.</summary>
         public static ISocialPlatform Active
         {
-            get => active ??= Local;
+            get => active ??= new LocalSocialPlatform();
             set => active = value;
         }
 
@@ -241,11 +114,7 @@ namespace UnityEngine
 
         public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
 
-        internal static void ResetState()
-        {
-            Local = new LocalSocialPlatform();
-            active = null;
-        }
+        internal static void ResetState() => active = null;
     }
 
     /// <summary>One score handed to a sign-in service.</summary>
@@ -253,26 +122,24 @@ namespace UnityEngine
 
     /// <summary>
     /// A local stand-in of the sign-in service: Authenticate signs a local user in and calls back
-    /// true (or false when <see cref="LocalUser.succeeds"/> is cleared); scores are kept and the
-    /// leaderboard / achievement UI shows are counted.
+    /// true (or false when <see cref="LocalUser.succeeds"/> is cleared); scores are kept; there is
+    /// no leaderboard or achievement UI to show.
     /// </summary>
     public class LocalSocialPlatform : ISocialPlatform
     {
         public readonly LocalUser user = new LocalUser();
         public readonly List<ReportedScore> Scores = new List<ReportedScore>();
-        public int LeaderboardShows;
-        public int AchievementShows;
 
         public ILocalUser localUser => user;
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
             Scores.Add(new ReportedScore(score, board));
-            callback?.Invoke(true);
+            callback(true);
         }
 
-        public void ShowLeaderboardUI() => LeaderboardShows++;
-        public void ShowAchievementsUI() => AchievementShows++;
+        public void ShowLeaderboardUI() { }
+        public void ShowAchievementsUI() { }
 
         public class LocalUser : ILocalUser
         {
@@ -283,13 +150,13 @@ namespace UnityEngine
             public bool authenticated { get; private set; }
             public string userName { get; set; } = "LocalPlayer";
             public string id { get; set; } = "local-0";
-            public bool underage { get; set; }
+            public bool underage => false;
 
             public void Authenticate(Action<bool> callback)
             {
                 AuthenticateCalls++;
                 authenticated = succeeds;
-                callback?.Invoke(succeeds);
+                callback(succeeds);
             }
         }
     }

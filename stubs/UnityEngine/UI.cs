@@ -1,28 +1,20 @@
 // Part of the plain stand-in for Unity's engine (not Unity's code). Written from how the game's
 // scripts in src/ (and the other stubs) call these types, not from Unity's source: UI components
 // that keep their values, events, and an event system that selects objects and submits buttons.
-using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    /// <summary>A list of actions run in order by Invoke. Instantiate copies the list with the component.</summary>
-    [System.Serializable]
+    /// <summary>Invoke runs the added actions in the order they were added.</summary>
     public class UnityEvent
     {
-        List<UnityAction> listeners = new List<UnityAction>();
+        UnityAction listeners;
 
-        public void AddListener(UnityAction call)
-        {
-            if (call != null) listeners.Add(call);
-        }
+        public void AddListener(UnityAction call) => listeners += call;
 
-        public void Invoke()
-        {
-            foreach (var call in listeners.ToArray()) call();
-        }
+        public void Invoke() => listeners?.Invoke();
     }
 }
 
@@ -51,29 +43,21 @@ namespace UnityEngine.UI
     {
         public void Select()
         {
-            var system = EventSystem.current;
-            if (system == null) return;
-            system.SetSelectedGameObject(gameObject);
+            if (EventSystem.current) EventSystem.current.SetSelectedGameObject(gameObject);
         }
     }
 
     public class Button : Selectable
     {
-        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 
-    /// <summary>A slider over 0..1; value is clamped to that range.</summary>
+    /// <summary>A slider over 0..1.</summary>
     public class Slider : Selectable
     {
-        float current;
-        public float value
-        {
-            get => current;
-            set => current = Mathf.Clamp01(value);
-        }
+        public float value { get; set; }
     }
 }
 
@@ -83,18 +67,16 @@ namespace UnityEngine.EventSystems
 
     /// <summary>
     /// Keeps the selected UI object. current is the enabled one (set in OnEnable, cleared in
-    /// OnDisable). Each Update, a "Submit" button press clicks the selected object's Button when it
-    /// is enabled.
+    /// OnDisable). Each Update, a "Submit" button press clicks the selected object's Button when the
+    /// object is active.
     /// </summary>
     public class EventSystem : MonoBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; private set; }
 
-        GameObject selected;
+        public GameObject currentSelectedGameObject { get; private set; }
 
-        public GameObject currentSelectedGameObject => selected;
-
-        public void SetSelectedGameObject(GameObject selected) => this.selected = selected;
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
 
         void OnEnable() => current = this;
 
@@ -105,10 +87,9 @@ namespace UnityEngine.EventSystems
 
         void Update()
         {
-            if (!Input.GetButtonDown("Submit")) return;
-            if (selected == null || !selected.activeInHierarchy) return;
-            var button = selected.GetComponent<Button>();
-            if (button != null && button.enabled) button.onClick.Invoke();
+            var selected = currentSelectedGameObject;
+            if (Input.GetButtonDown("Submit") && selected && selected.activeInHierarchy)
+                selected.GetComponent<Button>()?.onClick.Invoke();
         }
 
         internal static void ResetState() => current = null;
@@ -121,10 +102,9 @@ namespace UnityEngine.EventSystems
     /// <summary>A pointer event: where the pointer is, in screen pixels.</summary>
     public class PointerEventData
     {
-        public EventSystem eventSystem { get; }
         public Vector2 position { get; set; }
 
-        public PointerEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+        public PointerEventData(EventSystem eventSystem) { }
     }
 
     public interface IPointerDownHandler
