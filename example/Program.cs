@@ -18,6 +18,7 @@ public static class Program
 	static readonly ConcurrentQueue<ConsoleKey> keys = new ConcurrentQueue<ConsoleKey>();
 	static volatile bool inputEnded;
 	static readonly int[] held = new int[Enum.GetValues<KeyCode>().Length];
+	static int pointed = 1; // the stage select's button that the pointer is moved to
 
 	public static void Main()
 	{
@@ -29,7 +30,7 @@ public static class Program
 		Host.SceneLoaded += i => Console.WriteLine($"== scene {i} ({SceneManager.GetActiveScene().name}) loaded");
 		new Thread(ReadKeys) { IsBackground = true }.Start();
 
-		Console.WriteLine("Keys: arrows/WASD move and select, Space fire, F pull a cube, Enter submit, Escape quit (menu) or back to the menu (stage), R+T all clear, F4 delete progress.");
+		Console.WriteLine("Keys: arrows/WASD move and select, Space fire, F pull a cube, Enter submit (a click in the stage select), Escape quit (menu) or back to the menu (stage), R+T all clear, F4 delete progress.");
 		Host.LoadScene(Scenes.Logo);
 		var clock = System.Diagnostics.Stopwatch.StartNew();
 		for (int frame = 1; !Host.QuitRequested && !(inputEnded && keys.IsEmpty && AllReleased()); frame++)
@@ -96,15 +97,22 @@ public static class Program
 	static void Feed()
 	{
 		for (int i = 0; i < held.Length; i++) if (held[i] > 0) held[i]--;
+		bool select = SceneManager.GetActiveScene().buildIndex == Scenes.StageSelect;
+		Input.SetMouseButton(0, false); // a click is pressed for one frame, then released
 		while (keys.TryDequeue(out var k))
 		{
 			var code = ToKeyCode(k);
 			if (code != KeyCode.None) held[(int)code] = HoldFrames;
+			// The stage select has a pointer: the arrows/WASD move it from button to button, Enter clicks.
+			if (select) pointed = Math.Clamp(pointed + PointerStep(code), 1, 30);
+			if (select && code == KeyCode.Return) Input.SetMouseButton(0, true);
 			// No mouse here: Escape clicks a stage's button back to the main menu.
 			var back = GameObject.Find("MainMenuButton");
 			if (code == KeyCode.Escape && back) back.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		}
 		foreach (KeyCode code in Enum.GetValues<KeyCode>()) Input.SetKey(code, held[(int)code] > 0);
+		var button = GameObject.Find("Menu_" + pointed);
+		if (select && button && Camera.main) Input.SetMousePosition(Camera.main.WorldToScreenPoint(button.transform.position));
 
 		float h = (Held(KeyCode.RightArrow, KeyCode.D) ? 1 : 0) - (Held(KeyCode.LeftArrow, KeyCode.A) ? 1 : 0);
 		float v = (Held(KeyCode.DownArrow, KeyCode.S) ? 1 : 0) - (Held(KeyCode.UpArrow, KeyCode.W) ? 1 : 0);
@@ -114,6 +122,19 @@ public static class Program
 		Input.SetAxis("P1_Fire", Held(KeyCode.Space) ? 1 : 0);
 		Input.SetButton("P1_Pick", Held(KeyCode.F));
 		Input.SetButton("Submit", Held(KeyCode.Return));
+	}
+
+	// Buttons are in rows of ten, Menu_1 at the top left.
+	static int PointerStep(KeyCode code)
+	{
+		switch (code)
+		{
+			case KeyCode.LeftArrow: case KeyCode.A: return -1;
+			case KeyCode.RightArrow: case KeyCode.D: return 1;
+			case KeyCode.UpArrow: case KeyCode.W: return -10;
+			case KeyCode.DownArrow: case KeyCode.S: return 10;
+			default: return 0;
+		}
 	}
 
 	static void PrintState()
@@ -128,6 +149,8 @@ public static class Program
 			line += gunner ? $" gunner {gunner.transform.position} ammo {gunner.GetComponent<Gunner>().nBullet_cnt}" : " gunner out";
 			line += collector ? $" collector {collector.transform.position}" : " collector out";
 		}
+		else if (scene.buildIndex == Scenes.StageSelect && Camera.main)
+			line += " pointer on " + (Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition))?.name ?? "nothing");
 		else if (EventSystem.current && EventSystem.current.currentSelectedGameObject)
 			line += " selected " + EventSystem.current.currentSelectedGameObject.name;
 		Console.WriteLine(line);

@@ -271,15 +271,14 @@ public class BossCameraTests : GameTest
 	[Fact]
 	public void MenuButtonStartsItsStage()
 	{
-		foreach (var msg in new[] { "OnMouseDown", "OnMouseDrag" })
-		{
-			GameManager.GM = GameMode.MULTI1vs1;
-			Load(StageSelect);
-			GameObject.Find("Menu_3").SendMessage(msg);
-			Host.Step();
-			Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
-			Assert.Equal(GameMode.SINGLE, GameManager.GM);
-		}
+		GameManager.GM = GameMode.MULTI1vs1;
+		Load(StageSelect);
+		// Menu_3 sits at (-2.5, 2); the camera shows 3 units above its centre in 360 pixels.
+		Input.SetMousePosition(new Vector3(640 - 2.5f * 120, 360 + 2 * 120, 0));
+		Input.SetMouseButton(0, true);
+		Host.Step();
+		Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal(GameMode.SINGLE, GameManager.GM);
 	}
 
 	// J29

@@ -126,6 +126,7 @@ namespace UnityEngine
             }
             Time.deltaTime = TimeStep;
             Starts();
+            Input.MouseMessages();
             Each("Update");
             Coroutines(false);
             Each("LateUpdate");
@@ -242,6 +243,9 @@ namespace UnityEngine
         public static void SetButton(string name, bool down) { if (down) buttons.Add(name); else buttons.Remove(name); }
         public static void SetAxis(string name, float value) => axes[name] = value;
         public static void SetMouseButton(int button, bool down) => mouse[button] = down;
+        /// <summary>The pointer in screen pixels, (0, 0) at the bottom left.</summary>
+        public static void SetMousePosition(Vector3 position) => mousePosition = position;
+        static GameObject mouseTarget;
 
         internal static void ResetState()
         {
@@ -249,6 +253,22 @@ namespace UnityEngine
             buttons.Clear(); buttonsBefore.Clear(); buttonsDown.Clear();
             axes.Clear();
             Array.Clear(mouse); Array.Clear(mouseBefore); Array.Clear(mouseDown);
+            mousePosition = Vector3.zero;
+            mouseTarget = null;
+        }
+
+        // Before Update: a press of button 0 sends OnMouseDown to the object whose 2D collider holds
+        // the pointer (through Camera.main), OnMouseDrag while it stays down, OnMouseUp on release.
+        internal static void MouseMessages()
+        {
+            if (mouseDown[0] && Camera.main)
+            {
+                mouseTarget = Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(mousePosition))?.gameObject;
+                mouseTarget?.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+            }
+            else if (mouseTarget && mouse[0]) mouseTarget.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+            else if (mouseTarget) mouseTarget.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+            if (!mouse[0]) mouseTarget = null;
         }
 
         internal static void BeginFrame()
@@ -265,6 +285,7 @@ namespace UnityEngine
         public static bool GetButtonDown(string name) => buttonsDown.Contains(name);
         public static float GetAxisRaw(string name) => axes.GetValueOrDefault(name);
         public static bool GetMouseButtonDown(int button) => mouseDown[button];
+        public static Vector3 mousePosition { get; private set; }
         public static bool anyKeyDown => keysDown.Count > 0 || buttonsDown.Count > 0 || mouseDown.Any(m => m);
     }
 

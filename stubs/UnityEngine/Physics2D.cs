@@ -196,6 +196,18 @@ namespace UnityEngine
             return dx * dx + dy * dy < r * r;
         }
 
+        // The first enabled collider whose shape holds the point.
+        public static Collider2D OverlapPoint(Vector2 point)
+        {
+            foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
+            {
+                Vector2 d = point - c.WorldCenter, h = c.HalfExtents;
+                if (c.enabled && (c is CircleCollider2D circle ? d.x * d.x + d.y * d.y <= circle.WorldRadius * circle.WorldRadius : Math.Abs(d.x) <= h.x && Math.Abs(d.y) <= h.y))
+                    return c;
+            }
+            return null;
+        }
+
         // The nearest collider along the ray, or a hit whose collider is null. An origin inside a
         // collider hits it at distance 0. Triggers are hit too.
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) =>

@@ -158,6 +158,12 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float aspect => 16f / 9f;
 
+        // Screen pixels <-> world, for an orthographic camera looking down the z axis.
+        public Vector3 ScreenToWorldPoint(Vector3 p) =>
+            transform.position + new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, 0) * (2 * orthographicSize / Screen.height);
+        public Vector3 WorldToScreenPoint(Vector3 p) =>
+            (p - transform.position) * (Screen.height / (2 * orthographicSize)) + new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+
         public static Camera main
         {
             get
