@@ -30,7 +30,7 @@ public static class Program
 		Host.SceneLoaded += i => Console.WriteLine($"== scene {i} ({SceneManager.GetActiveScene().name}) loaded");
 		new Thread(ReadKeys) { IsBackground = true }.Start();
 
-		Console.WriteLine("Keys: arrows/WASD move and select, Space fire, F pull a cube, Enter submit (a click in the stage select), Escape quit (menu) or back to the menu (stage), R+T all clear, F4 delete progress.");
+		Console.WriteLine("Keys: arrows/WASD move and select, Space fire, G targeted shot, F pull a cube (team 2: IJKL, O, U, P), Enter submit (a click in the stage select), Escape quit (menu) or back to the menu (stage), R+T all clear, F4 delete progress.");
 		Host.LoadScene(Scenes.Logo);
 		var clock = System.Diagnostics.Stopwatch.StartNew();
 		for (int frame = 1; !Host.QuitRequested && !(inputEnded && keys.IsEmpty && AllReleased()); frame++)
@@ -120,7 +120,14 @@ public static class Program
 		Input.SetAxis("P1_Vertical", v);
 		Input.SetAxis("Menu_Vertical", v);
 		Input.SetAxis("P1_Fire", Held(KeyCode.Space) ? 1 : 0);
+		Input.SetButton("P1_Target", Held(KeyCode.G));
 		Input.SetButton("P1_Pick", Held(KeyCode.F));
+		// A second player at the same keyboard: IJKL move team 2, O fires, U aims at team 1's collector, P pulls.
+		Input.SetAxis("P2_Horizontal", (Held(KeyCode.L) ? 1 : 0) - (Held(KeyCode.J) ? 1 : 0));
+		Input.SetAxis("P2_Vertical", (Held(KeyCode.K) ? 1 : 0) - (Held(KeyCode.I) ? 1 : 0));
+		Input.SetAxis("P2_Fire", Held(KeyCode.O) ? 1 : 0);
+		Input.SetButton("P2_Target", Held(KeyCode.U));
+		Input.SetButton("P2_Pick", Held(KeyCode.P));
 		Input.SetButton("Submit", Held(KeyCode.Return));
 	}
 
@@ -148,6 +155,13 @@ public static class Program
 			line += $" {GameManager.me.GS} stage {GameManager.nLevel - 1} deaths {GameManager.me.Die}";
 			line += gunner ? $" gunner {gunner.transform.position} ammo {gunner.GetComponent<Gunner>().nBullet_cnt}" : " gunner out";
 			line += collector ? $" collector {collector.transform.position}" : " collector out";
+			if (scene.buildIndex == Scenes.Multi)
+			{
+				var gunner2 = GameObject.Find("T2gunner");
+				var collector2 = GameObject.Find("T2collector");
+				line += gunner2 ? $" | team 2 gunner {gunner2.transform.position} ammo {gunner2.GetComponent<Gunner>().nBullet_cnt}" : " | team 2 gunner out";
+				line += collector2 ? $" collector {collector2.transform.position}" : " collector out";
+			}
 		}
 		else if (scene.buildIndex == Scenes.StageSelect && Camera.main)
 			line += " pointer on " + (Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition))?.name ?? "nothing");
