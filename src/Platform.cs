@@ -16,10 +16,9 @@ public class Platform
         NotificationService.CancelAll();
     }
 
-    // title is the mail chooser's title; the mail client has no chooser here.
     public void Report(string title, string mail, string subject, string text, byte[] bin)
     {
-        MailService.Send(mail, subject, text, bin, PlatformSaveUtil.localSaveFileList[0]);
+        MailService.Send(title, mail, subject, text, bin, PlatformSaveUtil.localSaveFileList[0]);
     }
 
     public void ShareScreenshot(byte[] png)

@@ -8,6 +8,8 @@ using System.IO;
 /// <summary>A mail handed to the mail client.</summary>
 public class SentMail
 {
+    /// <summary>The title of the mail chooser the mail was handed over with.</summary>
+    public string title;
     public string to;
     public string subject;
     public string text;
@@ -23,15 +25,15 @@ public static class MailService
     /// <summary>The last mail sent, or null.</summary>
     public static SentMail LastMail { get; private set; }
 
-    /// <summary>Writes the mail into a sub-folder of its own (to, subject, text in mail.txt, the attachment beside it by its name).</summary>
-    public static void Send(string to, string subject, string text, byte[] attachment, string attachmentName)
+    /// <summary>Writes the mail into a sub-folder of its own (chooser title, to, subject, text in mail.txt, the attachment beside it by its name).</summary>
+    public static void Send(string title, string to, string subject, string text, byte[] attachment, string attachmentName)
     {
         folder ??= Path.Combine(Path.GetTempPath(), "MailOutbox-" + Guid.NewGuid().ToString("N"));
         string dir = Path.Combine(folder, "mail-" + ++count);
         Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "mail.txt"), $"To: {to}\nSubject: {subject}\nAttachment: {attachmentName}\n\n{text}");
+        File.WriteAllText(Path.Combine(dir, "mail.txt"), $"Chooser: {title}\nTo: {to}\nSubject: {subject}\nAttachment: {attachmentName}\n\n{text}");
         File.WriteAllBytes(Path.Combine(dir, attachmentName), attachment);
-        LastMail = new SentMail { to = to, subject = subject, text = text, attachment = attachment };
+        LastMail = new SentMail { title = title, to = to, subject = subject, text = text, attachment = attachment };
     }
 
     internal static void ResetState()

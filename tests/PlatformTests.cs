@@ -87,6 +87,7 @@ public class PlatformTests : GameTest
 		PlatformReport.ReportBugByMailSaveFileOnUiThread();
 
 		var m = MailService.LastMail;
+		Assert.Equal(TextHelper.GetText("platform_report_popup_title"), m.title);
 		Assert.Contains("@", m.to);
 		Assert.Equal(TextHelper.GetText("platform_report_subject"), m.subject);
 		Assert.Equal(TextHelper.GetText("platform_report_text"), m.text);
