@@ -7,7 +7,8 @@ public enum GameMode { SINGLE, MULTI1vs1 }
 
 /// <summary>
 /// Runs a stage: resets every InitializeBase after all Starts, restarts it on a death (SINGLE) or
-/// starts the next round (MULTI1vs1), and loads the next stage once both characters reach the goal.
+/// starts the next round (MULTI1vs1), and loads the next stage (after the last, the main menu) once
+/// both characters reach the goal.
 /// </summary>
 public class GameManager : Singleton<GameManager>
 {
@@ -39,11 +40,14 @@ public class GameManager : Singleton<GameManager>
 	bool bStarted;
 	const float fRestartDelay = 1f;
 	const float fNextRoundDelay = 2f;
+	const int nLastLevel = 31;
 
 	void Awake()
 	{
 		me = this;
 		nLevel = SceneManager.GetActiveScene().buildIndex;
+		// Each stage's tutorial starts at its first step (a death restart keeps the step).
+		MsgDirector.nStage_count = 0;
 	}
 
 	void InitializeAll()
@@ -89,7 +93,15 @@ public class GameManager : Singleton<GameManager>
 			PlayerPrefs.SetInt(SaveLoadManager.CLEAR_SINGLE_STAGE_PREF_KEY, nLevel);
 			PlayerPrefs.Save();
 		}
-		SceneManager.LoadScene(nLevel + 1);
+		// After the last stage (build index 31) the game goes back to the main menu.
+		if (nLevel == nLastLevel)
+		{
+			SceneManager.LoadScene("mainmenu");
+		}
+		else
+		{
+			SceneManager.LoadScene(nLevel + 1);
+		}
 	}
 
 	public void GameOver()

@@ -51,8 +51,8 @@ public class MsgDirector : InitializeBase
 			blackScreen.SetActive(true);
 		}
 
-		// nStage_count is static, so it survives scene loads. Above 2, the timer carried over from
-		// an earlier scene is cleared here.
+		// nStage_count is static, so it survives a death restart (GameManager sets it back to 0 when
+		// a stage loads). Above 2, the timer carried over from an earlier scene is cleared here.
 		if (nStage_count > 2)
 		{
 			fDtime = 0f;

@@ -19,7 +19,6 @@ public abstract class GameTest : IDisposable
 		Player.bPlayable = true;
 		Gunner.Goal_On = false;
 		Collector.Goal_On = false;
-		MsgDirector.nStage_count = 0;
 		CameraScript.CameraToPlayerActive = true;
 	}
 

@@ -73,6 +73,16 @@ public class StageFlowTests : GameTest
 	}
 
 	[Fact]
+	public void TutorialStartsAtItsFirstStepAfterStage1Intro()
+	{
+		Play(2);
+		Host.Run(20.5f);
+		Assert.True(Player.bPlayable);
+		Play(6);
+		Assert.True(Dir.Tuto_msg1.activeSelf);
+	}
+
+	[Fact]
 	public void DeathCountsOnceAndResetsStage()
 	{
 		Play();
@@ -125,6 +135,16 @@ public class StageFlowTests : GameTest
 		Host.Step();
 		Assert.Equal(5, SceneManager.GetActiveScene().buildIndex);
 		Assert.Equal(10, PlayerPrefs.GetInt(Key));
+	}
+
+	[Fact]
+	public void ClearingLastStageReturnsToMainMenu()
+	{
+		Play(Scenes.LastStage);
+		Input.SetAxis("P1_Vertical", -1);
+		while (SceneManager.GetActiveScene().buildIndex == Scenes.LastStage && Time.time < 20) Host.Step();
+		Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal(31, PlayerPrefs.GetInt(Key));
 	}
 
 	[Fact]
