@@ -111,8 +111,8 @@ public static class Program
 			if (code == KeyCode.Escape && back) back.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		}
 		foreach (KeyCode code in Enum.GetValues<KeyCode>()) Input.SetKey(code, held[(int)code] > 0);
-		var button = GameObject.Find("Menu_" + pointed);
-		if (select && button && Camera.main) Input.SetMousePosition(Camera.main.WorldToScreenPoint(button.transform.position));
+		var button = select ? GameObject.Find("Menu_" + pointed) : null;
+		if (button && Camera.main) Input.SetMousePosition(Camera.main.WorldToScreenPoint(button.transform.position));
 
 		float h = (Held(KeyCode.RightArrow, KeyCode.D) ? 1 : 0) - (Held(KeyCode.LeftArrow, KeyCode.A) ? 1 : 0);
 		float v = (Held(KeyCode.DownArrow, KeyCode.S) ? 1 : 0) - (Held(KeyCode.UpArrow, KeyCode.W) ? 1 : 0);
@@ -150,17 +150,14 @@ public static class Program
 		string line = $"[t={Time.time:F0}s scene {scene.buildIndex}]";
 		if (GameManager.me)
 		{
-			var gunner = GameObject.Find("T1gunner");
-			var collector = GameObject.Find("T1collector");
 			line += $" {GameManager.me.GS} stage {GameManager.nLevel - 1} deaths {GameManager.me.Die}";
-			line += gunner ? $" gunner {gunner.transform.position} ammo {gunner.GetComponent<Gunner>().nBullet_cnt}" : " gunner out";
-			line += collector ? $" collector {collector.transform.position}" : " collector out";
-			if (scene.buildIndex == Scenes.Multi)
+			for (int no = 1; no <= (scene.buildIndex == Scenes.Multi ? 2 : 1); no++)
 			{
-				var gunner2 = GameObject.Find("T2gunner");
-				var collector2 = GameObject.Find("T2collector");
-				line += gunner2 ? $" | team 2 gunner {gunner2.transform.position} ammo {gunner2.GetComponent<Gunner>().nBullet_cnt}" : " | team 2 gunner out";
-				line += collector2 ? $" collector {collector2.transform.position}" : " collector out";
+				var gunner = GameObject.Find("T" + no + "gunner");
+				var collector = GameObject.Find("T" + no + "collector");
+				if (no == 2) line += " | team 2";
+				line += gunner ? $" gunner {gunner.transform.position} ammo {gunner.GetComponent<Gunner>().nBullet_cnt}" : " gunner out";
+				line += collector ? $" collector {collector.transform.position}" : " collector out";
 			}
 		}
 		else if (scene.buildIndex == Scenes.StageSelect && Camera.main)
