@@ -179,6 +179,11 @@ public class Artillery : InitializeBase
                         bP2TimerOn = true;
                     }
                 }
+                else
+                {
+                    // Off the centre while still on the pad counts as leaving it.
+                    OnTriggerExit2D(col);
+                }
             }
         }
     }
@@ -189,20 +194,17 @@ public class Artillery : InitializeBase
         {
             if (CollectorObj[i] == col.gameObject)
             {
-                float F3Length3 = Vector3.Distance(CollectorObj[i].transform.position, this.transform.position);
-                // The flag clears only if the exit happens farther than 0.5 away.
-                if (F3Length3 > 0.5f)
-                {
-                    int P = col.GetComponent<Collector>().nPlayerNo;
+                // The flag clears wherever the exit happens, also within 0.5 (a collector that is
+                // turned off or moved away while on the centre).
+                int P = col.GetComponent<Collector>().nPlayerNo;
 
-                    if (P == 1 || P == 3)
-                    {
-                        bP1TimerOn = false;
-                    }
-                    if (P == 2 || P == 4)
-                    {
-                        bP2TimerOn = false;
-                    }
+                if (P == 1 || P == 3)
+                {
+                    bP1TimerOn = false;
+                }
+                if (P == 2 || P == 4)
+                {
+                    bP2TimerOn = false;
                 }
             }
         }

@@ -48,15 +48,15 @@ public class BItem : InitializeBase
     {
         if (col.gameObject.tag == "Wall" || col.gameObject.tag == "Boundary")
         {
-            moveSpeed *= -1;
+            ConvertDirection *= -1;
         }
     }
 
-    private void OnTriggerEnter(Collider other)
+    private void OnTriggerEnter2D(Collider2D other)
     {
         if (other.tag == "Wall" || other.tag == "Boundary" || other.tag == "trigger")
         {
-            moveSpeed *= -1;
+            ConvertDirection *= -1;
         }
     }
 

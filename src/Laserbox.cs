@@ -109,8 +109,7 @@ public class Laserbox : InitializeBase
 				{
 					v3New.y = v3Col.y;
 					// Beam length times 0.2 becomes the x scale; a hit 5 units away gives scale
-					// 1.0. Up and down measure to hit.point, while left and right measure to the
-					// collider centre.
+					// 1.0. Every direction measures to hit.point.
 					float y = Vector2.Distance(v3ini, hit.point) * size;
 					v3.x = y;
 					LaserLine.localScale = v3;
@@ -134,7 +133,7 @@ public class Laserbox : InitializeBase
 				else if (Laser_direction == Direction.LEFT)
 				{
 					v3New.x = v3Col.x;
-					float x = Vector2.Distance(v3ini, v3Col) * size;
+					float x = Vector2.Distance(v3ini, hit.point) * size;
 					v3.x = x;
 					LaserLine.localScale = v3;
 
@@ -145,7 +144,7 @@ public class Laserbox : InitializeBase
 				else if (Laser_direction == Direction.RIGHT)
 				{
 					v3New.x = v3Col.x;
-					float x = Vector2.Distance(v3ini, v3Col) * size;
+					float x = Vector2.Distance(v3ini, hit.point) * size;
 					v3.x = x;
 					LaserLine.localScale = v3;
 
@@ -159,6 +158,12 @@ public class Laserbox : InitializeBase
 		{
 			LaserLine.gameObject.SetActive(false);
 			tower_energy_Fx.gameObject.SetActive(false);
+			// A switched-off beam powers no hole.
+			foreach (GameObject obj in BatteryHoles)
+			{
+				obj.GetComponent<BatteryHole>().TakeLaser = false;
+			}
+			BatteryHoles.Clear();
 		}
 	}
 }

@@ -507,11 +507,11 @@ public class MB218 : InitializeBase {
     }
 
     void MovetoCube() {
-        // Within 1 unit the box attack plays; StateAni skips repeat names, so calling it every
-        // frame does not restart the clip.
+        // Within 1 unit the box attack that FindCube chose plays; StateAni skips repeat names, so
+        // calling it every frame does not restart the clip.
         if (Vector2.Distance(TriggerPos, MBPos.position) <= 1)
         {
-            StateAni("box_Atk2");
+            StateAni(TriggerAni);
             return;
         }
         MoveDirSprite(TriggerDir.x,TriggerDir.y);

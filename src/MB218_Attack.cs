@@ -210,11 +210,10 @@ public class MB218_Attack : MonoBehaviour
 
         while(true)
         {
-            Attackk2Shadow.transform.Translate(dir * 5 * (Time.smoothDeltaTime));
+            // Moving 5 units/s, but never past the target, so even a very long frame ends inside
+            // the 0.3 radius.
+            Attackk2Shadow.transform.Translate(dir * Mathf.Min(5 * Time.smoothDeltaTime, Vector2.Distance(TempPlayerPos, Attackk2Shadow.transform.position)));
             float EndPointLength = Vector2.Distance(TempPlayerPos, Attackk2Shadow.transform.position);
-            // Moving 5 units/s, the shadow covers at most about 0.08 per frame at 60 fps, so it
-            // lands inside the 0.3 radius before it can overshoot. A very long frame could carry
-            // it past the target, and then it never stops.
             if (EndPointLength < 0.3f)
             {
                 break;

@@ -119,9 +119,9 @@ public class PatrolBot : InitializeBase
 
     void Update()
     {
-        // Application.isEditor is also true in play mode inside the editor, so this block runs
-        // while playing there as well.
-        if (Application.isEditor)
+        // Application.isEditor is also true in play mode inside the editor, so isPlaying keeps this
+        // block to edit mode.
+        if (Application.isEditor && !Application.isPlaying)
         {
             Debug.Log("에디터모드만 실행");
 
@@ -151,13 +151,11 @@ public class PatrolBot : InitializeBase
                 TargetNode = StartNode + 1;
             }
 
-            MoveObject.transform.position = NodePos[StartNode].position;
-
             int curCount = NodePos.Count;
 
 
-            // New nodes are spawned at node 0, named by their index, and given a NodeLine. Ani
-            // grows with NodePos so both lists keep the same length.
+            // New nodes are spawned at node 0 (at the bot while there is none), named by their
+            // index, and given a NodeLine. Ani grows with NodePos so both lists keep the same length.
             if (NodeCount > 0 && NodeCount != curCount)
             { 
                 if (NodeCount > curCount)
@@ -168,7 +166,7 @@ public class PatrolBot : InitializeBase
                         GameObject tempObj = new GameObject(target.ToString());
 
                         tempObj.transform.parent = gameObject.transform;
-                        tempObj.transform.position = NodePos[0].position;
+                        tempObj.transform.position = (NodePos.Count > 0 ? NodePos[0] : transform).position;
                         tempObj.AddComponent<NodeLine>().Num = target;
                         NodePos.Add(tempObj.transform);
                         Ani.Add(false);
@@ -185,6 +183,9 @@ public class PatrolBot : InitializeBase
                     }
                 }
             }
+
+            // Placed once the list matches NodeCount, so a new StartNode already has its node.
+            MoveObject.transform.position = NodePos[StartNode].position;
         }
     }
 
@@ -251,8 +252,9 @@ public class PatrolBot : InitializeBase
             dir = nextPos - curPos;
             dir.Normalize();
 
-            // Example: with Speed 2 and a smoothDeltaTime of 0.02, the step is 0.04 units.
-            nextDir = dir * Time.smoothDeltaTime * Speed;
+            // Example: with Speed 2 and a fixed step of 0.02, the step is 0.04 units (deltaTime in
+            // FixedUpdate is the fixed step).
+            nextDir = dir * Time.deltaTime * Speed;
             nextDir = nextDir + curPos;
 
             float fDis = Vector2.Distance(curPos, nextPos);

@@ -80,8 +80,8 @@ public class Tower : InitializeBase
 				sr.sprite = ResourceManager.Instance.Source ["Turret_red_H"];
 			  
 			}
-                // This runs for every "Enemy" tower without a null check, unlike InitializeStart.
-                tower_energy_Fx.gameObject.SetActive(true);
+                if (tower_energy_Fx != null)
+                    tower_energy_Fx.gameObject.SetActive(true);
                 SpriteRenderer[] sptp = this.GetComponentsInChildren<SpriteRenderer>();
                 // The search starts at index 1 to skip the turret's own SpriteRenderer, which
                 // GetComponentsInChildren returns first.
@@ -167,9 +167,9 @@ public class Tower : InitializeBase
 
     public void DisableTower()
 	{
-        // Each call costs one Hp. The tower breaks only when Hp reaches 0, and further calls keep
-        // decrementing without effect because the collider is disabled.
-        if (--Hp > 0)
+        // Each call costs one Hp. The tower breaks only when Hp reaches 0; further calls go below 0
+        // and return here, which also ends the chain of two towers linked to each other.
+        if (--Hp != 0)
         {
             return;
         }
@@ -192,8 +192,7 @@ public class Tower : InitializeBase
 			this.gameObject.GetComponent<BoxCollider2D> ().enabled = false;
 			transform.GetChild (0).gameObject.SetActive (false);
 			transform.GetChild (1).gameObject.SetActive (false);
-            // Linked towers break in a chain. Two towers that link to each other would recurse
-            // without end unless one's Hp guard returns early.
+            // Linked towers break in a chain; a tower already broken returns at its Hp guard.
             if(ConnectionObj != null)
             {
                 ConnectionObj.GetComponent<Tower>().DisableTower();

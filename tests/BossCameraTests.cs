@@ -157,7 +157,11 @@ public class BossCameraTests : GameTest
 		a.Attack_Type2();
 		var shadow = b.transform.Find("AttackEffect/Type2/Shadow").gameObject;
 		Assert.True(shadow.activeSelf);
-		Host.Run(2f);
+		Host.Run(.55f);
+		Host.TimeStep = 1.5f; // one long frame carries the shadow the rest of its way
+		Host.Step();
+		Host.TimeStep = 1f / 60;
+		Host.Run(.2f);
 		Assert.False(shadow.activeSelf);
 		var box = GameObject.Find("FallBox(Clone)");
 		Assert.Equal(b.Player[0].position, box.transform.position);
@@ -428,7 +432,7 @@ public class BossCameraTests : GameTest
 		b.DamagedAniEnd();
 		Assert.Equal(S.BrockenBox, b.ENEMY_state);
 		Host.Run(3f);
-		Assert.StartsWith("box_Atk", b.Ani.state);
+		Assert.Equal("box_Atk1", b.Ani.state);
 		Assert.True(Vector2.Distance(b.MBPos.position, pad.transform.position + Vector3.up * 1.2f) <= 1);
 		b.LaserTriggerBoxDestroy();
 		Assert.False(cube.gameObject.activeSelf);

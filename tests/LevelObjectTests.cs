@@ -110,6 +110,7 @@ public class LevelObjectTests : GameTest
 
 		L.On = false;
 		Host.Step();
+		Assert.False(H.TakeLaser);
 		Assert.False(L.LaserLine.gameObject.activeSelf);
 		Assert.False(L.tower_energy_Fx.gameObject.activeSelf);
 	}
@@ -185,8 +186,17 @@ public class LevelObjectTests : GameTest
 	[Fact]
 	public void TowerFiresAfterItsBeginDelayThenEveryFireDelay()
 	{
-		Tower t = null;
-		Play(3, () => t = Turret("Enemy", 20, 5, 1));
+		Tower t = null, bare = null;
+		Play(3, () =>
+		{
+			t = Turret("Enemy", 20, 5, 1);
+			// A red turret without an energy effect still starts, and its Hp is restored.
+			bare = Turret("Enemy", 24, 5, 99);
+			bare.tower_energy_Fx = null;
+		});
+		bare.Hp = 0;
+		bare.InitializeStart();
+		Assert.Equal(1, bare.Hp);
 		int Shots() => Object.FindObjectsOfType<Bullet>().Count(b => b.Master == t.gameObject);
 		Assert.Equal(0, Shots());
 		Host.Run(.9f);
@@ -209,6 +219,7 @@ public class LevelObjectTests : GameTest
 			y1 = Turret("EEnemy", 20, 2, 99);
 			y2 = Turret("EEnemy", 22, 2, 99);
 			y1.ConnectionObj = y2.gameObject;
+			y2.ConnectionObj = y1.gameObject;
 		});
 		var s = Shoot("Bullet", Direction.UP, 20, 0);
 		Host.Run(.5f);
@@ -365,8 +376,13 @@ public class LevelObjectTests : GameTest
 		PatrolBot b = null;
 		Play(3, () => b = Bot(20, PatrolBot.Bot_TYPE.ONE));
 		Application.isEditor = true;
+		Host.Run(.5f);
+		Assert.Equal(1, b.MoveObject.localPosition.x, 1);
+		Application.isPlaying = false;
 		b.NodeCount = 5;
+		b.StartNode = 4;
 		Host.Step();
+		Assert.Equal(b.NodePos[4].position, b.MoveObject.position);
 		Assert.Equal(5, b.NodePos.Count);
 		Assert.Equal(5, b.Ani.Count);
 		Assert.Equal(4, b.transform.Find("4").GetComponent<NodeLine>().Num);
@@ -379,6 +395,11 @@ public class LevelObjectTests : GameTest
 		Assert.Equal(2, b.NodePos.Count);
 		Assert.Equal(2, b.Ani.Count);
 		Assert.Null(b.transform.Find("2"));
+		b.NodePos.Clear();
+		b.Ani.Clear();
+		Host.Step();
+		Assert.Equal(2, b.NodePos.Count);
+		Assert.Equal(b.transform.position, b.NodePos[0].position);
 	}
 
 	[Fact]
@@ -401,7 +422,7 @@ public class LevelObjectTests : GameTest
 	[Fact]
 	public void AmmoDriftsAndHiddenItemCountsOnce()
 	{
-		BItem d = null;
+		BItem d = null, w = null;
 		HiddenItems h = null;
 		Play(3, () =>
 		{
@@ -410,12 +431,23 @@ public class LevelObjectTests : GameTest
 			d = g.AddComponent<BItem>();
 			d.isMovable = true;
 			d.distance = 1;
+			// A drifting item that meets a wall inside its range turns back there.
+			g = Box("WallDrift", 30, 0, null, false);
+			g.AddComponent<SpriteRenderer>();
+			g.AddComponent<Rigidbody2D>().gravityScale = 0;
+			w = g.AddComponent<BItem>();
+			w.isMovable = true;
+			w.distance = 1;
+			Box("Wall", 31.2f, 0, "Wall", false);
 			h = Box("Hidden", 0, -5).AddComponent<HiddenItems>();
 		});
 		float o = d.original_pos.x;
 		var (min, max) = Span(300, () => d.transform.position.x);
 		Assert.InRange(min, o - 1.02f, o - 1);
 		Assert.InRange(max, o + 1, o + 1.02f);
+		(min, max) = Span(300, () => w.transform.position.x);
+		Assert.InRange(min, 28.98f, 29);
+		Assert.InRange(max, 30.2f, 30.25f);
 
 		GameObject.Find("T1gunner").transform.position = h.transform.position;
 		At("T1collector", 0, -5);
@@ -465,6 +497,16 @@ public class LevelObjectTests : GameTest
 		At("T1collector", .7f, .5f);
 		Host.Run(.5f);
 		Assert.Equal(0, a.fProgessSeconds);
+		// Moving off the centre while still on the pad, or being turned off at the centre, stops the charge.
+		At("T1collector", 0, .7f);
+		Assert.True(a.bP1TimerOn);
+		At("T1collector", .7f, .5f);
+		Assert.False(a.bP1TimerOn);
+		At("T1collector", 0, .7f);
+		c1.gameObject.SetActive(false);
+		Host.Step();
+		Assert.False(a.bP1TimerOn);
+		c1.gameObject.SetActive(true);
 		At("T1collector", 0, .7f);
 		Host.Run(2.2f);
 		Input.SetButton("P1_Pick", true);

@@ -250,5 +250,11 @@ public class StageFlowTests : GameTest
 		g0 = Gun.position;
 		Host.Run(0.5f);
 		Assert.Equal(g0, Gun.position);
+
+		// A horizontal-only stick takes only the horizontal part of a press.
+		joy.axesToUse = Joystick_back.AxisOption.OnlyHorizontal;
+		joy.SendMessage("Start");
+		joy.OnPointerDown(new PointerEventData(null) { position = new Vector2(450, 550) });
+		Assert.Equal(new Vector3(250, 150, 0), stick.position);
 	}
 }

@@ -51,6 +51,7 @@ namespace UnityEngine
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N"));
             Application.systemLanguage = SystemLanguage.English;
             Application.isEditor = false;
+            Application.isPlaying = true;
             Random.ResetState();
             Physics2D.ResetState();
             AudioSource.AllPlayed.Clear();
@@ -280,6 +281,7 @@ namespace UnityEngine
             for (int i = 0; i < mouse.Length; i++) { mouseDown[i] = mouse[i] && !mouseBefore[i]; mouseBefore[i] = mouse[i]; }
         }
 
+        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetButton(string name) => buttons.Contains(name);
         public static bool GetButtonDown(string name) => buttonsDown.Contains(name);
@@ -301,6 +303,7 @@ namespace UnityEngine
         static string m_Path = Path.Combine(Path.GetTempPath(), "unity-standin");
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static bool isEditor { get; set; }
+        public static bool isPlaying { get; set; } = true;
         public static void Quit() => Host.QuitRequested = true;
     }
 

@@ -59,11 +59,6 @@ namespace UnityEngine
         internal override Vector2 HalfExtents => new Vector2(WorldRadius, WorldRadius);
     }
 
-    // 3D collider: only BItem.OnTriggerEnter(Collider) names it; nothing sends 3D messages.
-    public class Collider : Component
-    {
-    }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }

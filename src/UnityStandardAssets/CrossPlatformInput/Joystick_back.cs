@@ -92,11 +92,13 @@ namespace UnityStandardAssets.CrossPlatformInput
         // 조이스틱 Stick 이미지 위에서 마우스 버튼을 눌렀을 때 구현
         public void OnPointerDown(PointerEventData data)
         {
-            // Unlike OnDrag, a press uses both axes whatever axesToUse says.
+            // As in OnDrag, a press moves the stick only on the axes that axesToUse allows.
             Vector3 newPos = Vector3.zero;
 
-            newPos.x = data.position.x - m_StartPos.x;
-            newPos.y = data.position.y - m_StartPos.y;
+            if (m_UseX)
+                newPos.x = data.position.x - m_StartPos.x;
+            if (m_UseY)
+                newPos.y = data.position.y - m_StartPos.y;
 
             joystickImg.transform.position = Vector3.ClampMagnitude(new Vector3(newPos.x, newPos.y, newPos.z), MovementRange) + m_StartPos;
 
