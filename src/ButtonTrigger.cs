@@ -33,9 +33,10 @@ public class ButtonTrigger : InitializeBase
 
     public void FireLaser()
     {
-        // Restarting by name resets the loop, but TempTime is not cleared, so time gathered before
-        // the stop carries over.
+        // Restarting by name resets the loop, and TempTime is cleared, so a restarted laser lasts
+        // the full LaserTime.
         StopCoroutine("OnLaser");
+        TempTime = 0;
         StartCoroutine("OnLaser");
     }
 

@@ -77,7 +77,7 @@ public class Collector : Player
                         GameObject[] gbs = new GameObject[8];
                         for (int i = 0; i < gbs.Length; i++)
                         {
-                            vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
+                            vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(i * ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
                             vecs[i].Normalize();
                             gbs[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
                             gbs[i].GetComponent<Bullet>().Master = this.gameObject;
@@ -139,7 +139,7 @@ public class Collector : Player
                         GameObject[] gbs = new GameObject[8];
                         for (int i = 0; i < gbs.Length; i++)
                         {
-                            vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
+                            vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(i * ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
                             vecs[i].Normalize(); 
                             gbs[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
                             gbs[i].GetComponent<Bullet>().Master = this.gameObject;
@@ -207,7 +207,7 @@ public class Collector : Player
                     GameObject[] gbs = new GameObject[8];
                     for (int i = 0; i < gbs.Length; i++)
                     {
-                        vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
+                        vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(i * ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
                         vecs[i].Normalize();
                         gbs[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
                         gbs[i].GetComponent<Bullet>().Master = this.gameObject;
@@ -234,7 +234,7 @@ public class Collector : Player
                     GameObject[] gbs = new GameObject[8];
                     for (int i = 0; i < gbs.Length; i++)
                     {
-                        vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
+                        vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(i * ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
                         vecs[i].Normalize();
                         gbs[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
                         gbs[i].GetComponent<Bullet>().Master = this.gameObject;

@@ -252,8 +252,12 @@ public class GateTrigger : InitializeBase
 							}
 							else
 							{
-								LightningTriggerChilds[j].SetActive(false);
+								LightningTriggerChilds[j].SetActive(true);
 							}
+						}
+						if (TriggerObj != null)
+						{
+							TriggerObj.SetActive(true);
 						}
 						bElecDisable = false;
 

@@ -162,11 +162,10 @@ public class Gunner : Player
         if (nBullet_cnt >= 1 && fFireDaley > 0.4f)
         {
             GameObject Obj = null;
-            SoundManager.me.Fire();
             if (nPlayerNo == 1 || nPlayerNo == 3)
             {
                 // Within 2 units of the enemy collector, the shot is routed through the targeted
-                // Fire, which does its own decrement. Obj stays null, so the count is not taken
+                // Fire, which does its own decrement and sound. Obj stays null, so neither is taken
                 // twice.
                 if (Vector3.Distance(transform.position, GameObject.Find("T2collector").transform.position) < 2f) // gunner가 collecter 근처에 가 있을 때 
                 {
@@ -192,6 +191,7 @@ public class Gunner : Player
             }
             if (Obj != null)
             {
+                SoundManager.me.Fire();
                 Obj.GetComponent<Bullet>().Master = this.gameObject;
                 DecBullet();
                 fFireDaley = 0f;

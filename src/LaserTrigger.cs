@@ -26,8 +26,10 @@ public class LaserTrigger : InitializeBase
 	// 레이저 작동
 	public void FireLaser()
 	{
-		// Stopping first keeps a single timer coroutine per pad.
+		// Stopping first keeps a single timer coroutine per pad; the cleared timer gives it the full
+		// LaserTime.
 		StopCoroutine("OnLaser");
+		TempTime = 0;
 		StartCoroutine("OnLaser");
 	}
 

@@ -91,11 +91,11 @@ public class LogoPresent : MonoBehaviour
 	{
 		//사용자가 프로필 사진을 공유하지 않았거나, Steam 사용자 정보가 아직 로드되지 않은 경우 -1을 반환합니다.
 		avatarInt = SteamFriends.GetLargeFriendAvatar(SteamUser.GetSteamID());
-		// The handle is read once before the loop and never again inside it, so a -1 result keeps
-		// the coroutine waiting each frame.
+		// The handle is read again each frame until the avatar has loaded.
 		while (avatarInt == -1) // -1 is returned if the local users avatar hasn't been loaded yet
 		{
 		     yield return null; // let the game breath until the next frame
+		     avatarInt = SteamFriends.GetLargeFriendAvatar(SteamUser.GetSteamID());
 		    //사용자의 프로필 사진이 아직 로드되지 않았다면, Steam이 이를 로드하도록 호출합니다. 
 		    // 콜백 handler은 이를 받습니다.  avatarInt는 사용자 avatar를 대표하는 핸들이라고 생각하는 것이 좋습니다. 
 		    //핸들은 SteamUtils API의 함수 호출 에 사용됩니다. 

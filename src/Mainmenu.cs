@@ -104,10 +104,10 @@ public class Mainmenu : MonoBehaviour
             Googleplaylogintxt.text = "GooglePlay登錄";
         }
 
-		// Calling an iterator method without StartCoroutine runs none of its body, and a null
-		// blackScreen still fails on the next line.
+		// Without a blackScreen there is nothing to fade.
 		if(blackScreen == null) {
-			StartCallback();
+			StartCoroutine(StartCallback());
+			return;
 		}
 
 		blackScreen.SetActive(true);
@@ -184,7 +184,7 @@ public class Mainmenu : MonoBehaviour
         }        
 
         //단축키 모든 스테이지 클리어
-        if (Input.GetKeyDown(KeyCode.R) && Input.GetKeyDown(KeyCode.T))
+        if ((Input.GetKeyDown(KeyCode.R) && Input.GetKey(KeyCode.T)) || (Input.GetKey(KeyCode.R) && Input.GetKeyDown(KeyCode.T)))
         {
             if(AllclearBtn.activeSelf)
             {

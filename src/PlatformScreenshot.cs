@@ -17,6 +17,7 @@ public class PlatformScreenshot : MonoBehaviour {
         screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         screenshot.Apply();
         Platform.instance.ShareScreenshot(screenshot.EncodeToPNG());
+        Destroy(screenshot);
         // Listeners are told only after the share call returns.
         if (screenShotEvent != null) {
             screenShotEvent();

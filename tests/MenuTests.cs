@@ -163,8 +163,6 @@ public class MenuTests : GameTest
 		var m = Menu();
 		var btn = m.AllclearBtn;
 		PlayerPrefs.SetInt(Key, 7);
-		Input.SetKey(KeyCode.R, true);
-		Host.Step();
 		Press(KeyCode.T);
 		Press(KeyCode.R);
 		Assert.True(btn.activeSelf);
@@ -173,7 +171,11 @@ public class MenuTests : GameTest
 		Press(KeyCode.R, KeyCode.T);
 		Assert.False(btn.activeSelf);
 		Assert.False(PlayerPrefs.HasKey(Key));
-		Press(KeyCode.R, KeyCode.T);
+		// R held, then T: the two need not go down in the same frame.
+		Input.SetKey(KeyCode.R, true);
+		Host.Step();
+		Press(KeyCode.T);
+		Input.SetKey(KeyCode.R, false);
 		Assert.True(btn.activeSelf);
 		Assert.Equal(29, PlayerPrefs.GetInt(Key));
 		Press(KeyCode.F4);

@@ -390,12 +390,12 @@ namespace UnityEngine
                 objects.Remove(g);
                 g.destroyed = true;
             }
-            else
+            else if (obj is Component c)
             {
-                var c = (Component)obj;
                 DestroyComponent(c, c.gameObject.activeInHierarchy);
                 c.gameObject.components.Remove(c);
             }
+            else obj.destroyed = true;
         }
 
         static void DestroyComponent(Component c, bool active)
