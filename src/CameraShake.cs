@@ -25,7 +25,7 @@ public class CameraShake : MonoBehaviour {
     {
         if (camTransform == null)
         {
-            camTransform = GetComponent(typeof(Transform)) as Transform;
+            camTransform = GetComponent<Transform>();
         }
 
 		cs = camTransform.GetComponent<CameraScript> ();

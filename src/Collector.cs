@@ -299,7 +299,7 @@ public class Collector : Player
                     gunner.AddBullet();
                     col.gameObject.SendMessage("Disable");
 
-                    GameObject Particle = (GameObject)GameObject.Instantiate(Singleton<ResourceManager>.Instance.GameObjectSource["P1Eatbullet"], transform.position, Quaternion.identity);
+                    GameObject Particle = GameObject.Instantiate(Singleton<ResourceManager>.Instance.GameObjectSource["P1Eatbullet"], transform.position, Quaternion.identity);
                     Particle.transform.SetParent(this.transform);
                     // The pickup particle is parented so it follows the player, and it is
                     // destroyed after 0.7 seconds.
@@ -314,7 +314,7 @@ public class Collector : Player
                     gunner.AddBullet();
                     col.gameObject.SendMessage("Disable");
 
-                    GameObject Particle = (GameObject)GameObject.Instantiate(Singleton<ResourceManager>.Instance.GameObjectSource["P2Eatbullet"], transform.position, Quaternion.identity);
+                    GameObject Particle = GameObject.Instantiate(Singleton<ResourceManager>.Instance.GameObjectSource["P2Eatbullet"], transform.position, Quaternion.identity);
                     Particle.transform.SetParent(this.transform);
                     GameObject.Destroy(Particle, 0.7f);
                 }

@@ -140,13 +140,13 @@ public class Gunner : Player
             
             if (nPlayerNo == 1 || nPlayerNo == 3)
             {
-                Obj = (GameObject)Instantiate(bullet[1], transform.position + v3ShootPos, Quaternion.identity);
+                Obj = Instantiate(bullet[1], transform.position + v3ShootPos, Quaternion.identity);
             }
             else if (nPlayerNo == 2 || nPlayerNo == 4)
             {
                 // Players 2 and 4 spawn their shot 0.2 below the pivot, and players 1 and 3 spawn
                 // 0.2 above, matching which way each side faces.
-                Obj = (GameObject)Instantiate(bullet[1], transform.position - v3ShootPos, Quaternion.identity);
+                Obj = Instantiate(bullet[1], transform.position - v3ShootPos, Quaternion.identity);
             }
             Obj.GetComponent<Bullet>().TargetPos = TargetPos;
             Obj.GetComponent<Bullet>().Master = this.gameObject;
@@ -174,7 +174,7 @@ public class Gunner : Player
                 }
                 else
                 {
-                    Obj = (GameObject)Instantiate(bullet[0], transform.position + v3ShootPos, Quaternion.identity);
+                    Obj = Instantiate(bullet[0], transform.position + v3ShootPos, Quaternion.identity);
                 }
             }
             else if (nPlayerNo == 2 || nPlayerNo == 4)
@@ -186,7 +186,7 @@ public class Gunner : Player
                 }
                 else
                 {
-                    Obj = (GameObject)Instantiate(bullet[0], transform.position - v3ShootPos, Quaternion.identity);
+                    Obj = Instantiate(bullet[0], transform.position - v3ShootPos, Quaternion.identity);
                 }
             }
             if (Obj != null)
@@ -214,11 +214,11 @@ public class Gunner : Player
             }
             if (nPlayerNo == 1 || nPlayerNo == 3)
             {
-                Obj = (GameObject)Instantiate(bullet[0], transform.position + v3ShootPos, Quaternion.identity);
+                Obj = Instantiate(bullet[0], transform.position + v3ShootPos, Quaternion.identity);
             }
             else if (nPlayerNo == 2 || nPlayerNo == 4)
             {
-                Obj = (GameObject)Instantiate(bullet[0], transform.position - v3ShootPos, Quaternion.identity);
+                Obj = Instantiate(bullet[0], transform.position - v3ShootPos, Quaternion.identity);
             }
             Obj.GetComponent<Bullet>().Master = this.gameObject;
             DecBullet();

@@ -128,7 +128,7 @@ public class LaserTrigger : InitializeBase
 						break;
 					}
 				}
-				GameObject gameob = Instantiate(Singleton<ResourceManager>.Instance.GameObjectSource["Effect_PlayerCrush"], obj[i].transform.position, Quaternion.identity) as GameObject;
+				GameObject gameob = Instantiate(Singleton<ResourceManager>.Instance.GameObjectSource["Effect_PlayerCrush"], obj[i].transform.position, Quaternion.identity);
 				Destroy(gameob, 1.0f);
 				if (!isinit)
 				{

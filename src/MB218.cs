@@ -260,7 +260,7 @@ public class MB218 : InitializeBase {
             {
                 // Each slot of Effect must have at least as many entries as OriginalEffect or this
                 // indexing throws.
-                AttackEffects[i].Effect[j] = Instantiate(AttackEffects[i].OriginalEffect[j], Vector2.zero, Quaternion.identity) as GameObject;
+                AttackEffects[i].Effect[j] = Instantiate(AttackEffects[i].OriginalEffect[j], Vector2.zero, Quaternion.identity);
                 AttackEffects[i].Effect[j].SetActive(false);
             }
         }

@@ -68,7 +68,7 @@ public class MsgDirector : InitializeBase
 
 	void Start()
 	{
-		gunner = (Gunner)FindObjectOfType(typeof(Gunner));
+		gunner = FindObjectOfType<Gunner>();
 
 		var achievementsManager = GameObject.Find("AchievementsManager");
 		if (achievementsManager != null)

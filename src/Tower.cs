@@ -146,8 +146,7 @@ public class Tower : InitializeBase
 					degree = new Vector3 (0, 0, 90);
 				}
 					
-				GameObject bullet;
-                bullet = Instantiate(bulletobj, transform.position, Quaternion.Euler(degree)) as GameObject;
+                GameObject bullet = Instantiate(bulletobj, transform.position, Quaternion.Euler(degree));
                 bullet.GetComponent<Bullet>().Master = this.gameObject;
                 bullet.GetComponent<Bullet>().SetDriection(Direction.DOWN);
                 SoundManager.me.EnemyFire();
@@ -176,7 +175,7 @@ public class Tower : InitializeBase
         SoundManager.me.Bulletblock();
 		SpriteRenderer sr = this.gameObject.GetComponent<SpriteRenderer> ();
 		GameObject boom = Instantiate (ResourceManager.Instance.GameObjectSource ["CFXM2_WWExplosionNoTrail"],
-			transform.position, Quaternion.identity) as GameObject;
+			transform.position, Quaternion.identity);
 
 		Destroy (boom, 1f);
 		GameManager.me.KillEnemy += 1;
