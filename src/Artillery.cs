@@ -21,7 +21,6 @@ public class Artillery : InitializeBase
     {
       
 
-        Vector3 vRot = transform.GetComponent<Transform>().transform.localEulerAngles;
         if (!gameObject.activeSelf)
             gameObject.SetActive(true);
 

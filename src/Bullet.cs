@@ -63,8 +63,6 @@ public class Bullet : MonoBehaviour
             // Subtracting 270 turns local down toward TargetPos. Example: a target straight to the
             // right gives 90 degrees.
             float angle = Mathf.Atan2(v2.y, v2.x) * Mathf.Rad2Deg - 270;
-            Quaternion q = Quaternion.AngleAxis(angle, Vector3.forward);
-
             transform.eulerAngles = new Vector3(0,0,angle);
         }
 

@@ -149,8 +149,6 @@ public class CameraScript : MonoBehaviour
             {
                 float testpos = Vector3.Distance(playerCollector.position, playerGunner.position);
 
-                float camheight = 2f * Camera.main.orthographicSize; // height 구하기
-                float width = camheight * Camera.main.aspect;        // width 구하기
                 // Between distances 4 and 11 the size is linear, for example distance 7.5 gives
                 // 4.98. Outside that range it eases by 0.008 per frame toward 4.7 or 5.4. At
                 // distance 11 the formula gives 5.26, then it creeps up to 5.4.

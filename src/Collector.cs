@@ -416,9 +416,8 @@ public class Collector : Player
 
             if (col.gameObject.tag == "Goal")
             {
-                Object Warp_Destroy = null;
                 Goal_On = true;
-                Warp_Destroy = GameObject.Instantiate(Singleton<ResourceManager>.Instance.GameObjectSource["Goal_Warp"], transform.position, Quaternion.identity);
+                GameObject.Instantiate(Singleton<ResourceManager>.Instance.GameObjectSource["Goal_Warp"], transform.position, Quaternion.identity);
                 SoundManager.me.Goalin();
                 SoundManager.me.WarpUp();
                 col.gameObject.GetComponent<SpriteRenderer>().color = new Color(0f, 1f, 0.6f);

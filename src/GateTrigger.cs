@@ -80,7 +80,6 @@ public class GateTrigger : InitializeBase
 	}
 	public void GateOpen(bool open)
 	{
-		Vector3 v3 = transform.localScale;
 		if (open)
 		{
 			// A request that matches the current state is ignored. A new animation starts only
@@ -175,7 +174,6 @@ public class GateTrigger : InitializeBase
 					TriggerObj.SetActive(false);
 				}
 
-				SpriteRenderer tempSprite = col.gameObject.GetComponent<SpriteRenderer>();
 				for (int i = 0; i < LightningTriggerChilds.Count; i++)
 				{
 					SpriteRenderer sprite = LightningTriggerChilds[i].GetComponent<SpriteRenderer>();
@@ -234,7 +232,6 @@ public class GateTrigger : InitializeBase
 		switch (TriggerType)
 		{
 			case Triggers.ButtonTriggers:
-			float dis = Vector3.Distance(col.transform.position, transform.position);
 			// Only the tracked cube leaving releases the button; other colliders leaving are
 			// ignored.
 			if (bElecDisable)

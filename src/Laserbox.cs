@@ -21,7 +21,6 @@ public class Laserbox : InitializeBase
 
 	public override void InitializeStart()
 	{
-		Vector3 initR = GetComponent<Transform>().transform.localEulerAngles;
 		LaserStartPos = transform.Find("LaserStartPos");
 		if (!gameObject.activeSelf)
 		{
@@ -100,14 +99,11 @@ public class Laserbox : InitializeBase
 						BatteryHoles.Add(hit.collider.transform.gameObject);
 					}
 				}
-				Vector3 v3Col = hit.collider.transform.position;
 				Vector3 v3ini = LaserStartPos.position;
-				Vector3 v3New = v3ini;
 				Vector3 v3 = LaserLine.localScale;
 				float size = 0.2f;
 				if (Laser_direction == Direction.DOWN)
 				{
-					v3New.y = v3Col.y;
 					// Beam length times 0.2 becomes the x scale; a hit 5 units away gives scale
 					// 1.0. Every direction measures to hit.point.
 					float y = Vector2.Distance(v3ini, hit.point) * size;
@@ -121,7 +117,6 @@ public class Laserbox : InitializeBase
 				}
 				else if (Laser_direction == Direction.UP)
 				{
-					v3New.y = v3Col.y;
 					float y = Vector2.Distance(v3ini, hit.point) * size;
 					v3.x = y;
 					LaserLine.localScale = v3;
@@ -132,7 +127,6 @@ public class Laserbox : InitializeBase
 				}
 				else if (Laser_direction == Direction.LEFT)
 				{
-					v3New.x = v3Col.x;
 					float x = Vector2.Distance(v3ini, hit.point) * size;
 					v3.x = x;
 					LaserLine.localScale = v3;
@@ -143,7 +137,6 @@ public class Laserbox : InitializeBase
 				}
 				else if (Laser_direction == Direction.RIGHT)
 				{
-					v3New.x = v3Col.x;
 					float x = Vector2.Distance(v3ini, hit.point) * size;
 					v3.x = x;
 					LaserLine.localScale = v3;

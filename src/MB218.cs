@@ -269,8 +269,6 @@ public class MB218 : InitializeBase {
     {
         if (ENEMY_state == ENEMY_STATE.MOVE || ENEMY_state == ENEMY_STATE.BrockenBox)
         {
-            float drX = Mathf.Abs(x);
-            float drY = Mathf.Abs(y);
             if(y>0)
             {
                 StateAni("Up");

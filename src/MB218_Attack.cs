@@ -264,10 +264,9 @@ public class MB218_Attack : MonoBehaviour
         for (int i = 0; i < MB.Bullet.Length; i++)
         {
             Attack1Line[i].gameObject.SetActive(true);
-            // This is the standard 2D rotation of dir by angle; rotDir is computed but never used.
+            // This is the standard 2D rotation of dir by angle.
             Vector2 rot = new Vector2(dir.x * Mathf.Cos(angle * Mathf.Deg2Rad) - dir.y * Mathf.Sin(angle * Mathf.Deg2Rad)
                , dir.x * Mathf.Sin(angle * Mathf.Deg2Rad) + dir.y * Mathf.Cos(angle * Mathf.Deg2Rad));
-            float rotDir = Mathf.Atan2(rot.y, rot.x) * Mathf.Rad2Deg;
             rot.Normalize();
             Attack1Line[i].SetPosition(0,MB.MBPos.transform.position);
             Attack1Line[i].SetPosition(1, rot * 20 + (Vector2)transform.position);

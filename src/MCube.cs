@@ -13,7 +13,6 @@ public class MCube : CubeBase
 	public override void InitializeStart()
 	{
 		gameObject.SetActive(true);
-		Vector3 initR = GetComponent<Transform>().transform.localEulerAngles;
 		if (!gameObject.activeSelf)
 		{
 			gameObject.SetActive(true);

@@ -31,7 +31,6 @@ public class Tower : InitializeBase
     }
     public override void InitializeStart()
 	{
-		Vector3 vRot = transform.GetComponent<Transform>().transform.localEulerAngles;
 		TowergunPos = transform.position + new Vector3 (0, -0.344f, 0);
 		if (!this.gameObject.activeSelf)
 			this.gameObject.SetActive (true);
@@ -49,8 +48,6 @@ public class Tower : InitializeBase
         }
         else if(this.CompareTag("EEnemy"))
         {
-            SpriteRenderer[]  sptp = this.GetComponentsInChildren<SpriteRenderer>();
-                
             transform.GetChild(0).gameObject.SetActive(true);      
             transform.GetChild(1).gameObject.SetActive(true);
         }
