@@ -395,7 +395,7 @@ public class MB218 : InitializeBase {
 	public void OnPowerfulMode(int i)//0off 1 on
 	{
         // Any value other than 0 turns invulnerability on.
-        OnPowerful = (i == 0) ? false : true;
+        OnPowerful = i != 0;
         // The gauge is hidden whenever the boss cannot be damaged, which shows the player when
         // hits will land.
         gage.SetActive(!OnPowerful);

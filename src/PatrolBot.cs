@@ -67,11 +67,11 @@ public class PatrolBot : InitializeBase
     public Bot_STATE Bot_state = Bot_STATE.MOVE;
 
     /// <summary>
-    /// TargetNode is the index of the node being approached. value is the step added on arrival,
+    /// TargetNode is the index of the node being approached. NodeStep is the step added on arrival,
     /// either +1 or -1.
     /// </summary>
     int TargetNode = 1;
-    int value = 1;
+    int NodeStep = 1;
 
     void OnDrawGizmos()
     {
@@ -82,7 +82,7 @@ public class PatrolBot : InitializeBase
     {
         MoveObject.transform.position = v3InitPos;
         MoveObject.transform.rotation = InitQua;
-        value = 1;
+        NodeStep = 1;
         // A bot that starts on the last node must already head backward (PINGPONG) or to node 0
         // (LOOP). For ONE, TargetNode is left as it was.
         if (NodeCount == StartNode + 1)
@@ -90,7 +90,7 @@ public class PatrolBot : InitializeBase
             if (Bot_Type == Bot_TYPE.PINGPONG)
             {
                 TargetNode = StartNode - 1;
-                value = -1;
+                NodeStep = -1;
             }
             else if (Bot_Type == Bot_TYPE.LOOP)
             {
@@ -139,7 +139,7 @@ public class PatrolBot : InitializeBase
                 if (Bot_Type == Bot_TYPE.PINGPONG)
                 {
                     TargetNode = StartNode - 1;
-                    value = -1;
+                    NodeStep = -1;
                 }
                 else if (Bot_Type == Bot_TYPE.LOOP)
                 {
@@ -245,7 +245,7 @@ public class PatrolBot : InitializeBase
             Vector2 curPos;
             Vector2 nextPos;
             Vector2 dir;
-            Vector2 nextDir;
+            Vector2 newPos;
 
             curPos = MoveObject.transform.position;
             nextPos = NodePos[TargetNode].position;
@@ -254,11 +254,11 @@ public class PatrolBot : InitializeBase
 
             // Example: with Speed 2 and a fixed step of 0.02, the step is 0.04 units (deltaTime in
             // FixedUpdate is the fixed step).
-            nextDir = dir * Time.deltaTime * Speed;
-            nextDir = nextDir + curPos;
+            newPos = dir * Time.deltaTime * Speed;
+            newPos = newPos + curPos;
 
             float fDis = Vector2.Distance(curPos, nextPos);
-            float nextDis = Vector2.Distance(nextDir, nextPos);
+            float nextDis = Vector2.Distance(newPos, nextPos);
 
             if (Rotate)
             {
@@ -268,26 +268,26 @@ public class PatrolBot : InitializeBase
 
                 // The angle is measured from +y: travelling up gives 0 and travelling right gives
                 // -90. For a DOWN image the vector is flipped so that the sprite's bottom leads.
-                float Angle = -Mathf.Atan2(v.x, v.y) * 180 / 3.1415927f;
+                float Angle = -Mathf.Atan2(v.x, v.y) * 180 / Mathf.PI;
                 // With RoateSpeed 5, the bot turns at most 500 degrees per second.
-                float Angle1 = Mathf.MoveTowardsAngle(MoveObject.transform.eulerAngles.z, Angle, RoateSpeed * 100 * Time.deltaTime);
+                float TurnedAngle = Mathf.MoveTowardsAngle(MoveObject.transform.eulerAngles.z, Angle, RoateSpeed * 100 * Time.deltaTime);
 
-                MoveObject.transform.eulerAngles = new Vector3(MoveObject.transform.eulerAngles.x, MoveObject.transform.eulerAngles.y, Angle1);
+                MoveObject.transform.eulerAngles = new Vector3(MoveObject.transform.eulerAngles.x, MoveObject.transform.eulerAngles.y, TurnedAngle);
             }
 
             // The node counts as reached once a step would not bring the bot closer. The step is
             // still applied, so the bot passes the node by up to one step.
-            if ((nextDis >= fDis) ? true : false)
+            if (nextDis >= fDis)
             {
                 if (Ani[TargetNode])
                 {
                     StartAni();
                 }
 
-                TargetNode += value;
+                TargetNode += NodeStep;
             }
 
-            MoveObject.transform.position = nextDir;
+            MoveObject.transform.position = newPos;
         }
         else
         {
@@ -295,8 +295,8 @@ public class PatrolBot : InitializeBase
             // nothing, so the bot stays where it is.
             if (Bot_Type == Bot_TYPE.PINGPONG)
             {
-                value *= -1;
-                TargetNode += value * 2;
+                NodeStep *= -1;
+                TargetNode += NodeStep * 2;
             }
             else if (Bot_Type == Bot_TYPE.LOOP)
             {
