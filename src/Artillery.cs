@@ -131,10 +131,10 @@ public class Artillery : InitializeBase
         {
             if (CollectorObj[i] == col.gameObject)
             {
-                float F3Length = Vector3.Distance(CollectorObj[i].transform.position, this.transform.position);
+                float distance = Vector3.Distance(CollectorObj[i].transform.position, this.transform.position);
                 // Trigger overlap alone isn't enough; the collector must be within 0.5 of the
                 // centre. OnTriggerStay2D sets the flag once it moves closer.
-                if (F3Length <= 0.5f)
+                if (distance <= 0.5f)
                 {
                     int P = col.GetComponent<Collector>().nPlayerNo;
 
@@ -164,8 +164,8 @@ public class Artillery : InitializeBase
         {
             if (CollectorObj[i] == col.gameObject)
             {
-                float F3Length = Vector3.Distance(CollectorObj[i].transform.position, this.transform.position);
-                if (F3Length <= 0.5f)
+                float distance = Vector3.Distance(CollectorObj[i].transform.position, this.transform.position);
+                if (distance <= 0.5f)
                 {
                     int P = col.GetComponent<Collector>().nPlayerNo;
 

@@ -147,20 +147,20 @@ public class CameraScript : MonoBehaviour
         {
             if (CameraToPlayerActive)
             {
-                float testpos = Vector3.Distance(playerCollector.position, playerGunner.position);
+                float distance = Vector3.Distance(playerCollector.position, playerGunner.position);
 
                 // Between distances 4 and 11 the size is linear, for example distance 7.5 gives
                 // 4.98. Outside that range it eases by 0.008 per frame toward 4.7 or 5.4. At
                 // distance 11 the formula gives 5.26, then it creeps up to 5.4.
-                if (testpos <= 4)
+                if (distance <= 4)
                 {
                     if (Camera.main.orthographicSize > 4.7f) Camera.main.orthographicSize -= 0.008f;
                 }
-                else if (testpos >= 11)
+                else if (distance >= 11)
                 {
                     if (Camera.main.orthographicSize < 5.4f) Camera.main.orthographicSize += 0.008f;
                 }
-                else Camera.main.orthographicSize = 4.7f + 0.08f * (testpos - 4);
+                else Camera.main.orthographicSize = 4.7f + 0.08f * (distance - 4);
             }
 
         }

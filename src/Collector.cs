@@ -72,19 +72,19 @@ public class Collector : Player
                         // The random angle is in whole degrees, from 0 to 179. Each of the 8
                         // rockets uses i times that angle, so rocket 0 always starts along cos 0 =
                         // 1 before normalizing.
-                        var ranenums = UnityEngine.Random.Range(0, 180); ;
+                        var randomAngle = UnityEngine.Random.Range(0, 180);
                         Vector2[] vecs = new Vector2[8];
-                        GameObject[] gbs = new GameObject[8];
-                        for (int i = 0; i < gbs.Length; i++)
+                        GameObject[] rockets = new GameObject[8];
+                        for (int i = 0; i < rockets.Length; i++)
                         {
-                            vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(i * ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
+                            vecs[i] = new Vector2(Mathf.Cos(i * randomAngle * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * randomAngle * Mathf.Deg2Rad), Mathf.Sin(i * randomAngle * Mathf.Deg2Rad) + Mathf.Cos(i * randomAngle * Mathf.Deg2Rad));
                             vecs[i].Normalize();
-                            gbs[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
-                            gbs[i].GetComponent<Bullet>().Master = this.gameObject;
+                            rockets[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
+                            rockets[i].GetComponent<Bullet>().Master = this.gameObject;
                             // The target is the unit vector plus down (or up), scaled by 15 and
                             // shifted by (-10, -5). For example, vec (1,0) with down gives
                             // (15,-15) + (-10,-5) = (5,-20).
-                            gbs[i].GetComponent<Bullet>().TargetPos = (vecs[i] + Vector2.down) * 15f + new Vector2(-10, -5);
+                            rockets[i].GetComponent<Bullet>().TargetPos = (vecs[i] + Vector2.down) * 15f + new Vector2(-10, -5);
                         }
                     }
                 }
@@ -134,16 +134,16 @@ public class Collector : Player
                     {
                         bRocketReload = false;
                         bRocketUsed = true;
-                        var ranenums = UnityEngine.Random.Range(0, 180);
+                        var randomAngle = UnityEngine.Random.Range(0, 180);
                         Vector2[] vecs = new Vector2[8];
-                        GameObject[] gbs = new GameObject[8];
-                        for (int i = 0; i < gbs.Length; i++)
+                        GameObject[] rockets = new GameObject[8];
+                        for (int i = 0; i < rockets.Length; i++)
                         {
-                            vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(i * ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
+                            vecs[i] = new Vector2(Mathf.Cos(i * randomAngle * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * randomAngle * Mathf.Deg2Rad), Mathf.Sin(i * randomAngle * Mathf.Deg2Rad) + Mathf.Cos(i * randomAngle * Mathf.Deg2Rad));
                             vecs[i].Normalize(); 
-                            gbs[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
-                            gbs[i].GetComponent<Bullet>().Master = this.gameObject;
-                            gbs[i].GetComponent<Bullet>().TargetPos = (vecs[i] + Vector2.up) * 15f + new Vector2(-10, -5);
+                            rockets[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
+                            rockets[i].GetComponent<Bullet>().Master = this.gameObject;
+                            rockets[i].GetComponent<Bullet>().TargetPos = (vecs[i] + Vector2.up) * 15f + new Vector2(-10, -5);
                         }
                     }
                 }
@@ -202,16 +202,16 @@ public class Collector : Player
                 {
                     bRocketReload = false;
                     bRocketUsed = true;
-                    var ranenums = UnityEngine.Random.Range(0, 180);
+                    var randomAngle = UnityEngine.Random.Range(0, 180);
                     Vector2[] vecs = new Vector2[8];
-                    GameObject[] gbs = new GameObject[8];
-                    for (int i = 0; i < gbs.Length; i++)
+                    GameObject[] rockets = new GameObject[8];
+                    for (int i = 0; i < rockets.Length; i++)
                     {
-                        vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(i * ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
+                        vecs[i] = new Vector2(Mathf.Cos(i * randomAngle * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * randomAngle * Mathf.Deg2Rad), Mathf.Sin(i * randomAngle * Mathf.Deg2Rad) + Mathf.Cos(i * randomAngle * Mathf.Deg2Rad));
                         vecs[i].Normalize();
-                        gbs[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
-                        gbs[i].GetComponent<Bullet>().Master = this.gameObject;
-                        gbs[i].GetComponent<Bullet>().TargetPos = (vecs[i] + Vector2.down) * 15f + new Vector2(-10, -5);
+                        rockets[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
+                        rockets[i].GetComponent<Bullet>().Master = this.gameObject;
+                        rockets[i].GetComponent<Bullet>().TargetPos = (vecs[i] + Vector2.down) * 15f + new Vector2(-10, -5);
                     }
                 }
             }
@@ -229,16 +229,16 @@ public class Collector : Player
                 {
                     bRocketReload = false;
                     bRocketUsed = true;
-                    var ranenums = UnityEngine.Random.Range(0, 180); ;
+                    var randomAngle = UnityEngine.Random.Range(0, 180);
                     Vector2[] vecs = new Vector2[8];
-                    GameObject[] gbs = new GameObject[8];
-                    for (int i = 0; i < gbs.Length; i++)
+                    GameObject[] rockets = new GameObject[8];
+                    for (int i = 0; i < rockets.Length; i++)
                     {
-                        vecs[i] = new Vector2(Mathf.Cos(i * ranenums * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * ranenums * Mathf.Deg2Rad), Mathf.Sin(i * ranenums * Mathf.Deg2Rad) + Mathf.Cos(i * ranenums * Mathf.Deg2Rad));
+                        vecs[i] = new Vector2(Mathf.Cos(i * randomAngle * Mathf.Deg2Rad) - dir.y * Mathf.Sin(i * randomAngle * Mathf.Deg2Rad), Mathf.Sin(i * randomAngle * Mathf.Deg2Rad) + Mathf.Cos(i * randomAngle * Mathf.Deg2Rad));
                         vecs[i].Normalize();
-                        gbs[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
-                        gbs[i].GetComponent<Bullet>().Master = this.gameObject;
-                        gbs[i].GetComponent<Bullet>().TargetPos = (vecs[i] + Vector2.up) * 15f + new Vector2(-10, -5);
+                        rockets[i] = Instantiate(Bullet_Rocket[0], transform.position + new Vector3(0, -1, 0), Quaternion.identity);
+                        rockets[i].GetComponent<Bullet>().Master = this.gameObject;
+                        rockets[i].GetComponent<Bullet>().TargetPos = (vecs[i] + Vector2.up) * 15f + new Vector2(-10, -5);
                     }
                 }
             }

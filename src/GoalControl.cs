@@ -6,9 +6,9 @@ using UnityEngine;
 public class GoalControl : InitializeBase
 {
     Color InitColor;
-    float Colora;
+    float fadeStep;
 
-    bool mColora = true;
+    bool fadingOut = true;
     void Awake()
     {
         // The color is captured in Awake so that InitializeStart can restore the starting alpha.
@@ -22,24 +22,24 @@ public class GoalControl : InitializeBase
 
         if(tempCol.a <= 0.3f)
         {
-            mColora = false;
+            fadingOut = false;
         }
         else if(tempCol.a >= 1.0f)
         {
-            mColora = true;
+            fadingOut = true;
         }
 
         // The alpha changes by one unit per second, so one fade from 1 down to 0.3 takes about 0.7
         // seconds.
-        Colora = Time.deltaTime;
+        fadeStep = Time.deltaTime;
 
-        if(mColora)
+        if(fadingOut)
         {
-            tempCol.a -= Colora;
+            tempCol.a -= fadeStep;
         }
         else
         {
-            tempCol.a += Colora;
+            tempCol.a += fadeStep;
         }
 
         GetComponent<SpriteRenderer>().color = tempCol;

@@ -340,7 +340,7 @@ public class MB218_Attack : MonoBehaviour
 
     public void CreateBox()
     {
-        GameObject a = Instantiate(MB.BoxObj, BoxPos, Quaternion.identity);
-        a.GetComponent<MB218_LaserBox>().MB_Atk = this;
+        GameObject box = Instantiate(MB.BoxObj, BoxPos, Quaternion.identity);
+        box.GetComponent<MB218_LaserBox>().MB_Atk = this;
     }
 }

@@ -10,8 +10,8 @@ public class MB218_LaserBox : MonoBehaviour
     /// </summary>
     public void CreateBox()
     {
-        GameObject a = Instantiate(BoxObj, transform.position, Quaternion.identity);
-        MB_Atk.LaserBox.Add(a);
+        GameObject laserBox = Instantiate(BoxObj, transform.position, Quaternion.identity);
+        MB_Atk.LaserBox.Add(laserBox);
         Destroy(this.gameObject);
         SoundManager.me.TH2CubeDrop1();
         SoundManager.me.TH2CubeDrop2();

@@ -43,7 +43,7 @@ public class MsgDirector : InitializeBase
 
 	public BigPress BigPress;
 
-	private GameObject Temp;
+	private GameObject TutorialObj;
 	public override void InitializeStart()
 	{
 		if (GameManager.GM == GameMode.SINGLE)
@@ -295,13 +295,13 @@ public class MsgDirector : InitializeBase
 				
 				if(SceneManager.GetActiveScene().buildIndex == 2)
                 {
-					if (Temp == null)
+					if (TutorialObj == null)
                     {
-						Temp = GameObject.Find("animation");
+						TutorialObj = GameObject.Find("animation");
                     }
 					// Scene 2 blocks player input for as long as the animation object exists and
 					// is active.
-					if (Temp && Temp.activeSelf)
+					if (TutorialObj && TutorialObj.activeSelf)
 					{
 						Player.bPlayable = false;
                     }
@@ -412,14 +412,14 @@ public class MsgDirector : InitializeBase
 					{
 						case 0:
 							Tuto_msg1.SetActive(true);
-							if(Temp == null)
+							if(TutorialObj == null)
                             {
 								// On level 8 the hint stays until the ElecHole object is
-								// destroyed. Unity's overloaded null check on Temp detects the
+								// destroyed. Unity's overloaded null check on TutorialObj detects the
 								// destroyed object.
-								Temp = GameObject.Find("ElecHole");
+								TutorialObj = GameObject.Find("ElecHole");
                             }
-							if (!Temp)
+							if (!TutorialObj)
 							{
 								nStage_count = 1;
 							}

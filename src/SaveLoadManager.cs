@@ -100,16 +100,16 @@ public class SaveLoadManager {
         try
         {
             Debug.Log("Clould Load check");
-            MemoryStream m1 = new MemoryStream(); // fsだと読み込み時に別スレッドからのアクセスが禁止されて落ちる
+            MemoryStream ms = new MemoryStream(); // fsだと読み込み時に別スレッドからのアクセスが禁止されて落ちる
             BinaryFormatter bf = new BinaryFormatter(); // メモリ上でバイナリデータを扱うために必要
             bf.Binder = new SushiSaveDataBinder();
             byte[] results = File.ReadAllBytes(SaveFileName);
-            m1.Write(results, 0, results.Length);
+            ms.Write(results, 0, results.Length);
 
             // Rewind after writing, or Deserialize would start at the end of the stream.
-            m1.Position = 0; // 再生場所
+            ms.Position = 0; // 再生場所
 
-            SushiSaveData ss = bf.Deserialize(m1) as SushiSaveData; // 逆シリアライズしてSushiSaveDataにキャスト
+            SushiSaveData ss = bf.Deserialize(ms) as SushiSaveData; // 逆シリアライズしてSushiSaveDataにキャスト
             int lastlevel = ss.lastlevel;
             // The loaded level overwrites the stored clear stage and is saved immediately.
             PlayerPrefs.SetInt(CLEAR_SINGLE_STAGE_PREF_KEY, lastlevel);

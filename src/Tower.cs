@@ -10,7 +10,7 @@ public class Tower : InitializeBase
 	public Vector3 TowergunPos;
 	public GameObject bulletobj;
 	public float fCureentDelay;
-	float MaxDelay;
+	float NextFireDelay;
 	public float fFireDelay = 3;
 	public bool bToweralive = false;
     public float fBeginFireDelayTime;
@@ -20,13 +20,13 @@ public class Tower : InitializeBase
     public Transform tower_energy_Fx;
 
     public int Hp = 1;
-    int _Hp;
+    int InitHp;
 
     private void Start()
     {
         // The starting Hp is kept so that InitializeStart can restore it on every
         // reinitialization.
-        _Hp = Hp;
+        InitHp = Hp;
 
     }
     public override void InitializeStart()
@@ -53,7 +53,7 @@ public class Tower : InitializeBase
         }
         SetbulletDriection ();
 
-        Hp = _Hp;
+        Hp = InitHp;
     }
 
 	void SetbulletDriection()
@@ -79,12 +79,12 @@ public class Tower : InitializeBase
 			}
                 if (tower_energy_Fx != null)
                     tower_energy_Fx.gameObject.SetActive(true);
-                SpriteRenderer[] sptp = this.GetComponentsInChildren<SpriteRenderer>();
+                SpriteRenderer[] sprites = this.GetComponentsInChildren<SpriteRenderer>();
                 // The search starts at index 1 to skip the turret's own SpriteRenderer, which
                 // GetComponentsInChildren returns first.
-                for (int i = 1; i < sptp.Length; i++)
+                for (int i = 1; i < sprites.Length; i++)
                 {
-                    sptp[i].gameObject.SetActive(true);
+                    sprites[i].gameObject.SetActive(true);
                 }
 
         }
@@ -125,10 +125,10 @@ public class Tower : InitializeBase
 	{
 		if (bToweralive) 
 		{
-			// MaxDelay starts at 0, so the first shot happens as soon as the start delay passes.
+			// NextFireDelay starts at 0, so the first shot happens as soon as the start delay passes.
 			// After that, one shot fires every fFireDelay seconds.
-			MaxDelay -= Time.deltaTime;
-			if (MaxDelay <= 0) 
+			NextFireDelay -= Time.deltaTime;
+			if (NextFireDelay <= 0) 
 			{
 				Vector3 degree = Vector3.zero;
 				if (Tower_direction == Direction.NONE) {
@@ -147,7 +147,7 @@ public class Tower : InitializeBase
                 bullet.GetComponent<Bullet>().Master = this.gameObject;
                 bullet.GetComponent<Bullet>().SetDriection(Direction.DOWN);
                 SoundManager.me.EnemyFire();
-                MaxDelay = fFireDelay;
+                NextFireDelay = fFireDelay;
 			}
 		}
 	}
