@@ -98,7 +98,6 @@ public class BossCameraTests : GameTest
 		return m;
 	}
 
-	// J25
 	[Fact]
 	public void CameraFramesTheTeam()
 	{
@@ -117,7 +116,6 @@ public class BossCameraTests : GameTest
 		Assert.Equal(half, c.position.x, 4);
 	}
 
-	// J27
 	[Fact]
 	public void BossChasesAndMelees()
 	{
@@ -235,7 +233,6 @@ public class BossCameraTests : GameTest
 		}
 	}
 
-	// J26
 	[Fact]
 	public void KilledMeleeGroupComesBackThroughTheGates()
 	{
@@ -271,7 +268,6 @@ public class BossCameraTests : GameTest
 		Assert.Equal(V(3, 4), am.transform.position);
 	}
 
-	// J28
 	[Fact]
 	public void MenuButtonStartsItsStage()
 	{
@@ -285,7 +281,6 @@ public class BossCameraTests : GameTest
 		Assert.Equal(GameMode.SINGLE, GameManager.GM);
 	}
 
-	// J29
 	[Fact]
 	public void FpsLabelShowsSmoothedTime()
 	{
@@ -296,7 +291,6 @@ public class BossCameraTests : GameTest
 		Assert.Equal("16.7 ms (60 fps)", Assert.Single(GUI.Labels));
 	}
 
-	// J30
 	[Fact]
 	public void EachSoundPlaysItsClip()
 	{
