@@ -63,12 +63,12 @@ public class Laserbox : InitializeBase
 					break;
 			}
 
-			int tempLayer = 1 << LayerMask.NameToLayer("Laser");
+			int layerMask = 1 << LayerMask.NameToLayer("Laser");
 			// Inverting the bit makes the ray hit every layer except Laser.
-			tempLayer = ~tempLayer;
+			layerMask = ~layerMask;
 	
 			Ray2D ray = new Ray2D(LaserStartPos.position, dire);
-			RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, Mathf.Infinity, tempLayer);
+			RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, Mathf.Infinity, layerMask);
 			if (hit.collider != null)
 			{
 				if (GameObject.FindGameObjectWithTag("MB218") && hit.collider.CompareTag("MB218"))

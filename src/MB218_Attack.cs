@@ -324,15 +324,15 @@ public class MB218_Attack : MonoBehaviour
         {
             // Yielding first means the starting frame does no movement.
             yield return null;
-            Vector3 temp = dir * Time.smoothDeltaTime * speed;
-            Vector3 ldtemp = temp + transform.position;
+            Vector3 step = dir * Time.smoothDeltaTime * speed;
+            Vector3 nextPos = step + transform.position;
             float beforedis = Vector3.Distance(transform.position, EndPos);
-            float afterdis = Vector3.Distance(ldtemp, EndPos);
+            float afterdis = Vector3.Distance(nextPos, EndPos);
 
             // Stops on the first step that would not bring the boss closer, so it never oscillates
             // around EndPos. The boss is then snapped to the exact target.
             move = afterdis >= beforedis ? false : true;
-            transform.position = ldtemp;
+            transform.position = nextPos;
         }
         MB.Ani.SetTrigger("Attack4MoveEnd");
         transform.position = EndPos;
